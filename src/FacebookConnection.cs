@@ -187,11 +187,9 @@ public class FacebookConnection : MonoBehaviour {
 					friendsSaved[i].CurrentLevel = LevelManager.MaxLevel;
 				Messenger<FriendUser>.Broadcast("PlaceFriends", friendsSaved[i]);
 			}
+			friendsDone = true;
 		}
 	}
-	/// <summary>
-	/// friendsDone is never set in this class, so this returns false unless set elsewhere.
-	/// </summary>
 	public bool GetIsDoneWithFriends(){
 		return friendsDone;
 	}

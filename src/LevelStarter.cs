@@ -148,6 +148,7 @@ public class LevelStarter : MonoBehaviour
 
 					Material mat = new Material(Shader.Find("Miretra Games/UnlitTexture"));
 					mat.mainTexture = userPic;
+					user.material = mat;
 
 					friends[friendsAdded] = user;
 					thumbnails[friendsAdded].renderer.material = mat;

@@ -48,9 +48,6 @@ public class MenuLevelCheck : MonoBehaviour
 				textMesh.text = string.Format("{0} Level {1}", text, GameObject.Find("LevelManager").GetComponent<LevelManager>().GetCurrentLevel());
 			}
 		}	
-			// This line overwrites the formatted caption, so the label ends up as the plain text
-			// passed in.
-			textMesh.text = text;
 
 		textMesh.Commit();
 	}

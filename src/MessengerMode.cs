@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether a broadcast needs at least one listener for its event.
+/// </summary>
+public enum MessengerMode
+{
+	DontRequireListener,
+	RequireListener
+}

@@ -1,0 +1,68 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using LitJson;
+
+/// <summary>
+/// Holds the play mode and talks to the game server in Facebook play: the friends' progress and
+/// pictures, the player's life sessions and the player leaving.
+/// </summary>
+public class ServerRequests : MonoBehaviour
+{
+	// The mode is FacebookConnection's, so setting it here or there changes it for the whole game.
+	public FacebookConnection.PlayMode GetMode()
+	{
+		return FacebookConnection.mode;
+	}
+
+	public void SetMode(FacebookConnection.PlayMode mode)
+	{
+		FacebookConnection.mode = mode;
+	}
+
+	/// <summary>
+	/// Fills in the level and picture of each friend the server knows and hands those friends to
+	/// FacebookConnection; friends who never played are left out.
+	/// </summary>
+	public void FriendRequest(FacebookFriends friends)
+	{
+		string[] ids = new string[friends.data.Count];
+		for(int i = 0; i < ids.Length; i++)
+			ids[i] = friends.data[i].FacebookId;
+		JsonData reply = JsonMapper.ToObject(GameServer.GetPlayers(ids))["players"];
+		FriendUser[] users = new FriendUser[reply.Count];
+		for(int i = 0; i < users.Length; i++)
+		{
+			string id = (string)reply[i]["id"];
+			users[i] = friends.data.Find(f => f.FacebookId == id);
+			users[i].CurrentLevel = (int)reply[i]["level"];
+			users[i].PictureString = (string)reply[i]["picture"];
+		}
+		GetComponent<FacebookConnection>().SetFriends(users);
+	}
+
+	/// <summary>
+	/// Brings the player's life sessions still running and the server's time to LifeManager; start
+	/// is passed on, retry changes nothing in the request.
+	/// </summary>
+	public void SessionRequest(bool start, bool retry)
+	{
+		JsonData reply = JsonMapper.ToObject(GameServer.GetSessions(FB.UserId));
+		List<DbSession> sessions = new List<DbSession>();
+		for(int i = 0; i < reply["sessions"].Count; i++)
+			sessions.Add(new DbSession { ReservedUntil = ParseTime(reply["sessions"][i]["reservedUntil"]) });
+		GameObject.Find("LifeManager").GetComponent<LifeManager>().SetSessions(sessions, ParseTime(reply["time"]), start);
+	}
+
+	public void UserExit()
+	{
+		if(GetMode() == FacebookConnection.PlayMode.Facebook)
+			GameServer.Exit(FB.UserId);
+	}
+
+	static DateTime ParseTime(JsonData time)
+	{
+		return DateTime.Parse((string)time, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+	}
+}
