@@ -26,6 +26,22 @@ Tap(GameObject.Find("WinMenu").transform.FindChild("WorldBtn").gameObject, "Menu
 Host.Run(2f);
 Show("Map");
 
+// Lose the current level and retry it from the lose menu, then win it and take Next level.
+button = GameObject.Find(Math.Min(levels.GetCurrentMaxLevel(), LevelManager.MaxLevel).ToString());
+Tap(button.transform.FindChild("Background").gameObject, "WorldCam");
+Host.Run(1f);
+GameObject.Find("GoalManager").GetComponent<GoalManager>().GameOver(false);
+Host.Run(2f);
+Show("Lost");
+Tap(GameObject.Find("LoseMenu").transform.FindChild("RetryBtn").gameObject, "MenuCam");
+Host.Run(1f);
+Show("Retried level " + levels.GetCurrentLevel());
+GameObject.Find("GoalManager").GetComponent<GoalManager>().CheckVictory();
+Host.Run(3f);
+Tap(GameObject.Find("WinMenu").transform.FindChild("NextLevelBtn").gameObject, "MenuCam");
+Host.Run(1f);
+Show("Next level " + levels.GetCurrentLevel());
+
 static void Tap(GameObject target, string camera)
 {
 	EasyTouch.Tap(GameObject.Find(camera).camera.WorldToScreenPoint(target.transform.position));

@@ -41,6 +41,9 @@ public class ButtonClass
 	public void SetState(ButtonState s, bool show = true)
 	{
 		state = s;
+		// A pressed box shows checked; the caller unchecks it or its group's other boxes.
+		if(isCheckbox && s == ButtonState.Pressed)
+			SetCheckboxChecked(true);
 		if(show && sprite != null)
 		{
 			float shade = s == ButtonState.None ? 1.0f : (s == ButtonState.Hover ? 0.8f : 0.6f);

@@ -367,7 +367,7 @@ public class GoalManager : MonoBehaviour {
 	public void OpenMenu(bool win, string menuText = "", bool stuck = false){
 		
 		// Outside Gameplay the menu is not shown yet. The request is stored in the open flags,
-		// saveText and saveStuck, and Update replays it once the state returns to Gameplay.
+		// won, saveText and saveStuck, and Update replays it once the state returns to Gameplay.
 		if(GameState.GetState() != GameState.GState.Gameplay){
 			
 			if(win){
@@ -376,6 +376,7 @@ public class GoalManager : MonoBehaviour {
 				menuOpenLose = true;
 			}
 			
+			won = win;
 			saveText = menuText;
 			// Marks the request as deferred so the replay in OpenMenu starts the fade again, even
 			// though an open flag is already set.

@@ -52,9 +52,9 @@ public class LoadingText : MonoBehaviour
 		//add all list objects to the loading text
 		for(int i = 0; i < loading.Count; ++i)
 		{
-			// Lines are added in front of earlier text, so the newest entry ends up first on
-			// screen.
-			text.text = string.Format("{0} {1} {2} - {3}%", loading[i].textColor, text.text, loading[i].text, (int)(loading[i].progress*100));
+			// Each line follows the earlier text behind its own colour code, so the newest entry
+			// ends up last on screen.
+			text.text = string.Format("{1} {0} {2} - {3}%", loading[i].textColor, text.text, loading[i].text, (int)(loading[i].progress*100));
 			//if not at the last one
 			if(i != loading.Count - 1)
 			{
