@@ -200,6 +200,17 @@ public class FacebookTests : GameTest
 	}
 
 	[Fact]
+	public void J10_QuittingTellsTheServerThePlayerLeftOnlyInFacebookMode()
+	{
+		SignIn();
+		Host.Quit();
+		Assert.Equal(new[] { "p1" }, GameServer.Exits);
+		GameObject.Find("ServerConnector").GetComponent<ServerRequests>().SetMode(FacebookConnection.PlayMode.Offline);
+		Host.Quit();
+		Assert.Single(GameServer.Exits);
+	}
+
+	[Fact]
 	public void J10_SignInPlacesEachFriendsPictureOnTheirLevelWithTheirName()
 	{
 		SignIn(Friend("f1", 3, 16), Friend("f2", 25, 8));

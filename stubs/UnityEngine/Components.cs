@@ -57,7 +57,7 @@ namespace UnityEngine
 		{
 			hitInfo = new RaycastHit();
 			if (!enabled || !go.activeInHierarchy || !Hit(ray, out float t) || t > distance) return false;
-			hitInfo = new RaycastHit { point = ray.GetPoint(t), distance = t, collider = this };
+			hitInfo = new RaycastHit { point = ray.GetPoint(t), collider = this };
 			return true;
 		}
 
@@ -93,7 +93,6 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 		public Material material { get; set; }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -107,7 +106,6 @@ namespace UnityEngine
 	{
 		public Vector3[] vertices { get; set; } = new Vector3[0];
 		public int[] triangles { get; set; } = new int[0];
-		public Vector2[] uv { get; set; } = new Vector2[0];
 	}
 
 	public class Light : Behaviour

@@ -24,8 +24,6 @@ namespace UnityEngine
 			Attach(tr);
 		}
 
-		public GameObject() : this("New Game Object") { }
-
 		internal void Attach(Component c)
 		{
 			c.go = this;

@@ -6,8 +6,6 @@ namespace UnityEngine
 {
 	public static class Host
 	{
-		public static int Frame { get { return Time.frameCount; } }
-
 		public static void Reset()
 		{
 			foreach (GameObject g in Engine.objects.ToArray()) if (!g.destroyed && g.tr.par is null) Engine.DestroyNow(g);
@@ -38,7 +36,6 @@ namespace UnityEngine
 		public static void RegisterLevel(string name, Action build) { Engine.levels.Add(new KeyValuePair<string, Action>(name, build)); }
 
 		public static void LoadFirstLevel() { Engine.LoadLevel(Engine.levels[0].Key, false); }
-		public static void LoadLevelNow(string name) { Engine.LoadLevel(name, true); }
 
 		public static void Step(int frames = 1, float deltaTime = 1f / 60f)
 		{

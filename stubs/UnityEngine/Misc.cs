@@ -91,8 +91,6 @@ namespace UnityEngine
 		internal static void Drop() { cache = null; }
 
 		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { Prefs.Remove(key); }
-		public static void DeleteAll() { Prefs.Clear(); }
 		public static void SetInt(string key, int value) { Prefs[key] = value; }
 		public static void SetFloat(string key, float value) { Prefs[key] = value; }
 		public static void SetString(string key, string value) { Prefs[key] = value; }
@@ -158,8 +156,8 @@ namespace UnityEngine
 		public AddComponentMenu(string menuName) { }
 	}
 
-	public enum KeyCode { None, Return, Escape, Space, F1, F2, F3 }
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
-	public enum TextureFormat { Alpha8, RGB24, RGBA32, ARGB32 }
+	public enum KeyCode { F1 }
+	public enum RuntimePlatform { IPhonePlayer, Android, LinuxPlayer }
+	public enum TextureFormat { ARGB32 }
 	public enum LightShadows { None, Hard, Soft }
 }
