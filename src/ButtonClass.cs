@@ -17,7 +17,6 @@ public class ButtonClass
 	/// </summary>
 	bool fadesWithMenu;
 	bool isCheckbox;
-	bool isChecked;
 
 	public void SetGameObject(GameObject obj, bool fades = false, bool checkbox = false)
 	{
@@ -77,7 +76,6 @@ public class ButtonClass
 
 	public void SetCheckboxChecked(bool check)
 	{
-		isChecked = check;
 		if(isCheckbox)
 			sprite.SetSprite(check ? "Checkbox Checked" : "Checkbox");
 	}

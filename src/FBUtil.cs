@@ -25,7 +25,10 @@ public static class FBUtil
 		JsonData data = JsonMapper.ToObject(json)["friends"]["data"];
 		for(int i = 0; i < data.Count; i++)
 		{
-			friends.data.Add(new FriendUser { FacebookId = (string)data[i]["id"], Name = string.Format("{0} {1}", data[i]["first_name"], data[i]["last_name"]) });
+			FriendUser friend = new FriendUser();
+			friend.FacebookId = (string)data[i]["id"];
+			friend.Name = string.Format("{0} {1}", data[i]["first_name"], data[i]["last_name"]);
+			friends.data.Add(friend);
 		}
 		return friends;
 	}

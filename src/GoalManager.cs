@@ -179,7 +179,7 @@ public class GoalManager : MonoBehaviour {
 	/// </summary>
 	void PlayerStuck(bool stuck){
 		
-		OpenMenu(false, "You got stuck!\n"+levelManager.GetCurrentLevel(), true);
+		OpenMenu(false, "You got stuck!", true);
 		
 	}
 	
@@ -457,11 +457,9 @@ public class GoalManager : MonoBehaviour {
 			
 			loseMenu.SetActive(true);
 			
-			// This coroutine runs after the direct assignment below, one frame later, so any text
-			// MenuLevelCheck sets replaces loseText.text.
+			// A given text replaces the menu's caption through MenuLevelCheck at the end of the
+			// frame; an empty one keeps the caption, as the win menu does.
 			StartCoroutine(ChangeLoseText(menuText));
-			
-			loseText.text = menuText;
 			
 			won = false;
 			

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using LitJson;
@@ -35,7 +36,11 @@ public class ServerRequests : MonoBehaviour
 		for(int i = 0; i < users.Length; i++)
 		{
 			string id = (string)reply[i]["id"];
-			users[i] = friends.data.Find(f => f.FacebookId == id);
+			foreach(FriendUser friend in friends.data)
+			{
+				if(friend.FacebookId == id)
+					users[i] = friend;
+			}
 			users[i].CurrentLevel = (int)reply[i]["level"];
 			users[i].PictureString = (string)reply[i]["picture"];
 		}
@@ -44,14 +49,25 @@ public class ServerRequests : MonoBehaviour
 
 	/// <summary>
 	/// Brings the player's life sessions still running and the server's time to LifeManager; start
-	/// is passed on, retry changes nothing in the request.
+	/// is passed on, retry changes nothing in the request. The reply arrives on a later frame, as a
+	/// web reply would.
 	/// </summary>
 	public void SessionRequest(bool start, bool retry)
 	{
-		JsonData reply = JsonMapper.ToObject(GameServer.GetSessions(FB.UserId));
+		StartCoroutine(SendSessions(GameServer.GetSessions(FB.UserId), start));
+	}
+
+	IEnumerator SendSessions(string json, bool start)
+	{
+		yield return null;
+		JsonData reply = JsonMapper.ToObject(json);
 		List<DbSession> sessions = new List<DbSession>();
 		for(int i = 0; i < reply["sessions"].Count; i++)
-			sessions.Add(new DbSession { ReservedUntil = ParseTime(reply["sessions"][i]["reservedUntil"]) });
+		{
+			DbSession session = new DbSession();
+			session.ReservedUntil = ParseTime(reply["sessions"][i]["reservedUntil"]);
+			sessions.Add(session);
+		}
 		GameObject.Find("LifeManager").GetComponent<LifeManager>().SetSessions(sessions, ParseTime(reply["time"]), start);
 	}
 

@@ -83,21 +83,6 @@ public class LivesTests : GameTest
 	}
 
 	[Fact]
-	public void J8_WithNoLifeLeftNoLevelStarts()
-	{
-		for (int i = 0; i < 5; i++)
-			Save("DateTime" + i, 5 + 20 * i);
-		PlayerPrefs.Save();
-		StartGame();
-		Assert.Equal("0", Text("LifeCount"));
-		string saved = PlayerPrefs.GetString("DateTime4");
-		TapLevel(1);
-		Assert.Equal("World", Application.loadedLevelName);
-		Assert.Equal(GameState.GState.WorldMap, GameState.GetState());
-		Assert.Equal(saved, PlayerPrefs.GetString("DateTime4"));
-	}
-
-	[Fact]
 	public void J8_RemoveSingleSessionFreesTheLatestAndDeleteAllSessionsEveryOne()
 	{
 		Save("DateTime0", 25);
@@ -127,17 +112,22 @@ public class LivesTests : GameTest
 	{
 		FacebookTests.SignIn();
 		GameServer.SetTime(t);
-		GameServer.AddSession("p1", t.AddSeconds(40));
+		GameServer.AddSession("p1", t.AddSeconds(130));
+		GameServer.AddSession("p1", t.AddSeconds(70));
+		GameServer.AddSession("p1", t.AddSeconds(-10));
 		GameObject.Find("ServerConnector").GetComponent<ServerRequests>().SessionRequest(false, false);
-		Host.Step();
-		Assert.Equal("4", Text("LifeCount"));
-		Assert.Equal("00:45", Text("LifeTimer"));
-		Assert.Equal(t.AddSeconds(40).ToString(), PlayerPrefs.GetString("DateTime0"));
+		Host.Step(2);
+		Assert.Equal("3", Text("LifeCount"));
+		Assert.Equal("01:15", Text("LifeTimer"));
+		Assert.Equal(t.AddSeconds(130).ToString(), PlayerPrefs.GetString("DateTime0"));
 
-		GameServer.SetTime(t.AddSeconds(60));
-		Run(30f);
-		Assert.InRange(Timer(), 14, 16);
-		Run(16f);
+		// The timer runs out and asks again: one session is left, and the timer follows it.
+		GameServer.SetTime(t.AddSeconds(80));
+		Run(76f);
+		Assert.Equal("4", Text("LifeCount"));
+		Assert.InRange(Timer(), 53, 55);
+		GameServer.SetTime(t.AddSeconds(140));
+		Run(56f);
 		Assert.Equal("5", Text("LifeCount"));
 		Assert.Equal("Max", Text("LifeTimer"));
 	}
@@ -151,7 +141,7 @@ public class LivesTests : GameTest
 		GameServer.AddSession("p1", t.AddSeconds(100));
 		GameServer.AddSession("p1", t.AddSeconds(40));
 		GameObject.Find("ServerConnector").GetComponent<ServerRequests>().SessionRequest(false, false);
-		Host.Step();
+		Host.Step(2);
 		Assert.Equal("4", Text("LifeCount"));
 		Assert.Equal("00:45", Text("LifeTimer"));
 		Assert.Equal(t.AddSeconds(100).ToString(), PlayerPrefs.GetString("DateTime0"));

@@ -252,7 +252,7 @@ public class PlayTests : GameTest
 		TapLevel(1);
 		Goal.GameOver(false);
 		Run(1.1f);
-		Assert.NotNull(GameObject.Find("LoseMenu"));
+		Assert.Equal("Out of moves!\nLevel 1", GameObject.Find("LoseMenu").transform.FindChild("MenuText").GetComponent<tk2dTextMesh>().text);
 		Assert.Equal(GameState.GState.WinLoseMenu, State);
 		TapMenu("LoseMenu", "RetryBtn");
 		AssertPlaying(1, 2);
@@ -265,7 +265,7 @@ public class PlayTests : GameTest
 		TapLevel(1);
 		Messenger<bool>.Broadcast("PlayerStuck", true);
 		Host.Step();
-		Assert.StartsWith("You got stuck!", GameObject.Find("LoseMenu").transform.FindChild("MenuText").GetComponent<tk2dTextMesh>().text);
+		Assert.Equal("You got stuck!\nLevel 1", GameObject.Find("LoseMenu").transform.FindChild("MenuText").GetComponent<tk2dTextMesh>().text);
 		TapMenu("LoseMenu", "WorldBtn");
 		AssertOnMap(1);
 		Assert.Equal(GameState.GState.WorldMap, State);

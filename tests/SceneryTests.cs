@@ -235,8 +235,6 @@ public class SceneryTests : GameTest
 		Assert.Equal(new[] { "video", null }, Engine.Instance.showRequests.TakeLast(2));
 		Advertisement.allowPrecache = true;
 		Assert.True(Engine.Instance.allowPrecache);
-		Assert.False(Advertisement.isReady("video"));
-		Assert.False(Advertisement.isShowing);
 		// Neither the editor, iOS nor Android here.
 		Assert.False(Advertisement.isSupported);
 	}

@@ -8,7 +8,6 @@ using UnityEngine;
 public class FbAccount
 {
 	public string Id, FirstName, LastName;
-	public FbAccount() { }
 	public FbAccount(string id, string firstName, string lastName) { Id = id; FirstName = firstName; LastName = lastName; }
 }
 

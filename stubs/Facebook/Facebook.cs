@@ -1,17 +1,16 @@
-// Stand-in for the Facebook SDK for Unity (namespace Facebook): HTTP methods, callback delegates and MiniJSON, which hands on to LitJson.
+// Stand-in for the Facebook SDK for Unity (namespace Facebook): HTTP methods, callback delegates and an empty MiniJSON.
 namespace Facebook
 {
-	public enum HttpMethod { GET, POST, DELETE }
+	public enum HttpMethod { GET, POST }
 	public delegate void FacebookDelegate(FBResult result);
 	public delegate void InitDelegate();
 	public delegate void HideUnityDelegate(bool isUnityShown);
 }
 
+// Nothing here calls MiniJSON; its class stays empty so that the namespace src uses exists.
 namespace Facebook.MiniJSON
 {
 	public static class Json
 	{
-		public static object Deserialize(string json) { return LitJson.JsonMapper.ToObject(json); }
-		public static string Serialize(object obj) { return LitJson.JsonMapper.ToJson(obj); }
 	}
 }

@@ -10,7 +10,7 @@ public static class GameServer
 	static readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
 	static DateTime? time;
 	public static readonly List<string> Exits = new List<string>();
-	public static DateTime Now { get { return time ?? DateTime.UtcNow; } }
+	static DateTime Now { get { return time ?? DateTime.UtcNow; } }
 
 	// Host calls.
 	public static void Reset() { players.Clear(); Exits.Clear(); time = null; }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class UISprite : MonoBehaviour
 {
-	public enum Type { Simple, Sliced, Tiled, Filled }
+	public enum Type { Simple, Sliced, Tiled }
 	public virtual Type type { get { return Type.Simple; } }
 }
 
