@@ -34,23 +34,12 @@ public class CombineChildren : MonoBehaviour
 			if (filter != null && filter.mesh != null)
 			{
 				int offset = vertices.Count;
-				foreach (Vector3 v in filter.mesh.vertices) vertices.Add(ToLocal(child, v));
+				foreach (Vector3 v in filter.mesh.vertices) vertices.Add(transform.InverseTransformPoint(child.TransformPoint(v)));
 				foreach (int t in filter.mesh.triangles) triangles.Add(offset + t);
 				Renderer r = child.GetComponent<Renderer>();
 				if (material == null && r != null) material = r.material;
 			}
 			Collect(child, vertices, triangles, ref material);
 		}
-	}
-
-	// A point of a descendant's space in this object's space, through the local values up the chain.
-	Vector3 ToLocal(Transform t, Vector3 p)
-	{
-		for (; t != transform; t = t.parent)
-		{
-			Vector3 s = t.localScale;
-			p = t.localRotation * new Vector3(p.x * s.x, p.y * s.y, p.z * s.z) + t.localPosition;
-		}
-		return p;
 	}
 }

@@ -261,9 +261,14 @@ namespace UnityEngine
 			Application.loadedLevel = index;
 			Application.loadedLevelName = name;
 			Defer(levels[index].Value);
-			if (notify)
-				foreach (Component c in comps.ToArray())
-					if (c is MonoBehaviour b && b.awoken && !b.destroyed && b.go.activeInHierarchy) Call(b, "OnLevelWasLoaded", index);
+			if (notify) SendAwake("OnLevelWasLoaded", index);
+		}
+
+		// To every script that has woken and is on an active object, enabled or not.
+		internal static void SendAwake(string message, params object[] args)
+		{
+			foreach (Component c in comps.ToArray())
+				if (c is MonoBehaviour b && b.awoken && !b.destroyed && b.go.activeInHierarchy) Call(b, message, args);
 		}
 	}
 }

@@ -73,8 +73,7 @@ namespace UnityEngine
 		// OnApplicationQuit to every live script; Unity saves the PlayerPrefs on quitting.
 		public static void Quit()
 		{
-			foreach (Component c in Engine.comps.ToArray())
-				if (c is MonoBehaviour b && b.awoken && !b.destroyed && b.go.activeInHierarchy) Engine.Call(b, "OnApplicationQuit");
+			Engine.SendAwake("OnApplicationQuit");
 			PlayerPrefs.Save();
 		}
 	}

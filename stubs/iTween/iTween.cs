@@ -26,7 +26,8 @@ public class iTween : MonoBehaviour
 	public static void MoveTo(GameObject target, Hashtable args)
 	{
 		Transform t = target.transform;
-		Launch(target, Kind.Move, t.position, Given(args, t.position), args);
+		Hashtable a = Keys(args);
+		Launch(target, Kind.Move, t.position, Given(a, t.position), a);
 	}
 
 	// Called every frame: moves part of the way to the position, time being the time to get there.
@@ -35,25 +36,28 @@ public class iTween : MonoBehaviour
 		Transform t = target.transform;
 		Hashtable a = Keys(args);
 		float k = Mathf.Clamp01(Time.deltaTime / Convert.ToSingle(a["time"]));
-		t.position = t.position + (Given(args, t.position) - t.position) * k;
+		t.position = t.position + (Given(a, t.position) - t.position) * k;
 	}
 
 	public static void ScaleTo(GameObject target, Hashtable args)
 	{
 		Transform t = target.transform;
-		Launch(target, Kind.Scale, t.localScale, Given(args, t.localScale), args);
+		Hashtable a = Keys(args);
+		Launch(target, Kind.Scale, t.localScale, Given(a, t.localScale), a);
 	}
 
 	// Amounts in whole turns about the object's own axes.
 	public static void RotateBy(GameObject target, Hashtable args)
 	{
-		Launch(target, Kind.Rotate, Vector3.zero, Given(args, Vector3.zero) * 360f, args);
+		Hashtable a = Keys(args);
+		Launch(target, Kind.Rotate, Vector3.zero, Given(a, Vector3.zero) * 360f, a);
 	}
 
 	// Amounts in degrees about the object's own axes.
 	public static void RotateAdd(GameObject target, Hashtable args)
 	{
-		Launch(target, Kind.Rotate, Vector3.zero, Given(args, Vector3.zero), args);
+		Hashtable a = Keys(args);
+		Launch(target, Kind.Rotate, Vector3.zero, Given(a, Vector3.zero), a);
 	}
 
 	public static void ShakePosition(GameObject target, Vector3 amount, float time)
@@ -61,23 +65,22 @@ public class iTween : MonoBehaviour
 		Launch(target, Kind.Shake, target.transform.localPosition, amount, Hash("time", time));
 	}
 
+	// The arguments with their names read in any case; Given and Launch take them so.
 	static Hashtable Keys(Hashtable args)
 	{
 		return new Hashtable(args, StringComparer.OrdinalIgnoreCase);
 	}
 
-	static Vector3 Given(Hashtable args, Vector3 v)
+	static Vector3 Given(Hashtable a, Vector3 v)
 	{
-		Hashtable a = Keys(args);
 		if (a.ContainsKey("x")) v.x = Convert.ToSingle(a["x"]);
 		if (a.ContainsKey("y")) v.y = Convert.ToSingle(a["y"]);
 		if (a.ContainsKey("z")) v.z = Convert.ToSingle(a["z"]);
 		return v;
 	}
 
-	static void Launch(GameObject target, Kind kind, Vector3 from, Vector3 to, Hashtable args)
+	static void Launch(GameObject target, Kind kind, Vector3 from, Vector3 to, Hashtable a)
 	{
-		Hashtable a = Keys(args);
 		iTween tween = target.AddComponent<iTween>();
 		tween.kind = kind;
 		tween.from = from;
