@@ -48,6 +48,19 @@ public abstract class GameTest : IDisposable
 		EasyTouch.Tap(cam.WorldToScreenPoint(target.transform.position));
 	}
 
+	// A tap on level n's button on the map, or on a button of a level's menu, and the frame that answers it.
+	protected static void TapLevel(int level)
+	{
+		Tap(GameObject.Find(level.ToString()).transform.FindChild("Background").gameObject, GameObject.Find("WorldCam").camera);
+		Host.Step();
+	}
+
+	protected static void TapMenu(string menu, string button)
+	{
+		Tap(GameObject.Find(menu).transform.FindChild(button).gameObject, GameObject.Find("MenuCam").camera);
+		Host.Step();
+	}
+
 	protected static void Run(float seconds)
 	{
 		Host.Run(seconds);

@@ -18,10 +18,6 @@ public class LivesTests : GameTest
 	// A saved time, minutes from now, in the game's own format.
 	static void Save(string key, double minutes) { PlayerPrefs.SetString(key, DateTime.UtcNow.AddMinutes(minutes).ToString()); }
 
-	internal static void TapLevel(int n) { Tap(GameObject.Find(n.ToString()).transform.FindChild("Background").gameObject, GameObject.Find("WorldCam").camera); Run(1f); }
-
-	internal static void TapMenu(string menu, string button) { Tap(GameObject.Find(menu).transform.FindChild(button).gameObject, GameObject.Find("MenuCam").camera); Run(1f); }
-
 	internal static GoalManager Goal() { return GameObject.Find("GoalManager").GetComponent<GoalManager>(); }
 
 	static LifeManager Lives() { return GameObject.Find("LifeManager").GetComponent<LifeManager>(); }
@@ -41,6 +37,7 @@ public class LivesTests : GameTest
 		Goal().GameOver(false);
 		Run(1.5f);
 		TapMenu("LoseMenu", "WorldBtn");
+		Run(1f);
 		Assert.Equal("World", Application.loadedLevelName);
 		Assert.Equal("4", Text("LifeCount"));
 		Assert.InRange(Timer(), 1190, 1200);
@@ -61,6 +58,7 @@ public class LivesTests : GameTest
 		Run(2.5f);
 		Assert.Equal(DateTime.MinValue, Pref("DateTime1"));
 		TapMenu("WinMenu", "WorldBtn");
+		Run(1f);
 		Assert.Equal("4", Text("LifeCount"));
 		Assert.InRange(Timer(), 1190, 1200);
 	}
@@ -224,7 +222,7 @@ public class FacebookTests : GameTest
 		for (int i = 0; i < 4; i++)
 			Assert.True(Thumb(2, i).renderer.enabled);
 
-		LivesTests.TapLevel(1);
+		TapLevel(1);
 		LivesTests.Goal().GameOver(false, true);
 		Run(2f);
 		Assert.Equal("World", Application.loadedLevelName);
@@ -241,7 +239,7 @@ public class FacebookTests : GameTest
 		Assert.False(Connection().GetIsDoneWithFriends());
 		Assert.False(Thumb(1, 0).renderer.enabled);
 
-		LivesTests.TapLevel(1);
+		TapLevel(1);
 		LivesTests.Goal().CheckVictory();
 		Run(2.5f);
 		Assert.True(GameObject.Find("WinMenu").transform.FindChild("ShareBtn").gameObject.activeSelf);
@@ -292,14 +290,14 @@ public class FacebookTests : GameTest
 	public void J12_AWinPostsTheCompletionAndShareFeedsTheLevel()
 	{
 		SignIn();
-		LivesTests.TapLevel(1);
+		TapLevel(1);
 		LivesTests.Goal().CheckVictory();
 		Run(2.5f);
 		FbPost post = Assert.Single(FB.Posts);
 		Assert.EndsWith("Complete1.html", post.FormData["level"]);
 		Assert.Equal(FB.AccessToken, post.FormData["access_token"]);
 
-		LivesTests.TapMenu("WinMenu", "ShareBtn");
+		TapMenu("WinMenu", "ShareBtn");
 		FbFeed feed = Assert.Single(FB.Feeds);
 		Assert.Equal("p1", feed.ToId);
 		Assert.Contains("level 1 ", feed.LinkCaption);

@@ -64,7 +64,7 @@ public class MenuTests : GameTest
 	{
 		if (launch)
 			StartGame();
-		Tap(GameObject.Find("1").transform.FindChild("Background").gameObject, Cam("WorldCam"));
+		TapLevel(1);
 		Run(2f);
 	}
 

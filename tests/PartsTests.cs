@@ -30,13 +30,6 @@ public class PartsTests : GameTest
 		return g.AddComponent<FallingTile>();
 	}
 
-	static void StartLevel1()
-	{
-		StartGame();
-		Tap(GameObject.Find("1").transform.FindChild("Background").gameObject, GameObject.Find("WorldCam").camera);
-		Host.Step();
-	}
-
 	static List<string> HearStates(Action body)
 	{
 		List<string> said = new List<string>();
@@ -271,7 +264,8 @@ public class PartsTests : GameTest
 	[Fact]
 	public void J22_LevelTilesAreNumberedCollectedAndOccupiedAfterTheirDelay()
 	{
-		StartLevel1();
+		StartGame();
+		TapLevel(1);
 		TileManager tiles = GameObject.Find("TileManager").GetComponent<TileManager>();
 		GameObject[] normal = GameObject.FindGameObjectsWithTag("NormalTile");
 		GameObject goal = GameObject.FindGameObjectWithTag("GoalTile");
@@ -357,7 +351,8 @@ public class PartsTests : GameTest
 	[Fact]
 	public void J24_CameraZoomsOutFollowsThePlayerAndZoomsBackIn()
 	{
-		StartLevel1();
+		StartGame();
+		TapLevel(1);
 		GameObject main = GameObject.Find("Main Camera");
 		Transform player = GameObject.Find("Player").transform, pivot = main.GetComponent<CameraFollow>().GetRotationObject().transform;
 		Vector3 offset = new Vector3(8, 8, -5), overview = new Vector3(4, 8.6f, 1);

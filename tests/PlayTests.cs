@@ -34,18 +34,6 @@ public class PlayTests : GameTest
 		return n;
 	}
 
-	static void TapLevel(int level)
-	{
-		Tap(GameObject.Find(level.ToString()).transform.FindChild("Background").gameObject, GameObject.Find("WorldCam").camera);
-		Host.Step();
-	}
-
-	static void TapMenu(string menu, string button)
-	{
-		Tap(GameObject.Find(menu).transform.FindChild(button).gameObject, GameObject.Find("MenuCam").camera);
-		Host.Step();
-	}
-
 	static void Win()
 	{
 		Goal.CheckVictory();
