@@ -21,8 +21,8 @@ public static class Levels
 		GameObject billboard = Asset("GroundBillboard").Add<MeshRenderer>().Add<GroundBillboard>();
 		billboard.AddComponent<MeshFilter>().mesh = new Mesh { vertices = new[] { new Vector3(-0.5f, -0.5f, 0), new Vector3(0.5f, -0.5f, 0), new Vector3(-0.5f, 0.5f, 0), new Vector3(0.5f, 0.5f, 0) }, triangles = new[] { 0, 2, 1, 1, 2, 3 } };
 		Prefab("GroundBillboard", billboard);
-		// Saved hidden: ToolTip2D shows its clone only while an object is pointed at.
-		Host.RegisterResource("Tooltip/TooltipParent", Tooltip(null));
+		// Saved shown, as the start screen's own tooltip is.
+		Prefab("Tooltip/TooltipParent", Tooltip(null));
 		// The characters OfflineAssetBundles hands out are assets too.
 		Prefab("Characters/Lily", Tagged(Asset("Lily").Add<Player>(), "Player"));
 		Prefab("Characters/Cow", Tagged(Asset("Cow").Add<Player>(), "Player"));

@@ -32,10 +32,6 @@ public class CameraFollow : MonoBehaviour {
 
 		rotationObject = new GameObject("Rotation Object");
 
-		// The camera is placed before parenting, so it keeps this world position when the pivot is
-		// set.
-		transform.position = playerObject.transform.position + offsetPos;
-
 		//take the average x and z position of all the tiles, and the y position of the first tile, and set the pivot point to that
 		Transform tileManager = GameObject.Find("Tiles").transform;
 		float x_pos = 0.0f;
@@ -53,6 +49,9 @@ public class CameraFollow : MonoBehaviour {
 		x_pos = x_pos / tileManager.childCount;
 		z_pos = z_pos / tileManager.childCount;
 		rotationObject.transform.position = new Vector3(x_pos, y_pos, z_pos);
+		// The camera sits at its offset from the pivot, so it keeps that offset from the player
+		// once following moves the pivot onto the player.
+		transform.position = rotationObject.transform.position + offsetPos;
 
 		// Parenting after the pivot is placed keeps the camera's world position; later moves or
 		// turns of the rotation object carry the camera and the light with it.

@@ -25,6 +25,7 @@ public class FadeInWorldMap : MonoBehaviour {
 		if(GameObject.Find("StartCamera") == null)
 		{
 			Destroy(GetComponent<FadeInWorldMap>());
+			return;
 		}
 		
 		
@@ -215,11 +216,7 @@ public class FadeInWorldMap : MonoBehaviour {
 	
 	void OnDisable()
 	{
-		// The listener is removed only while StartBackground still exists.
-		if(GameObject.Find("StartBackground") != null)
-		{
-			Messenger <bool>.RemoveListener("StartFadingWorldMap", StartFadingWorldMap);
-		}
+		Messenger <bool>.RemoveListener("StartFadingWorldMap", StartFadingWorldMap);
 	}
 	
 	void StartFadingWorldMap(bool val)

@@ -379,7 +379,7 @@ public class GoalManager : MonoBehaviour {
 			won = win;
 			saveText = menuText;
 			// Marks the request as deferred so the replay in OpenMenu starts the fade again, even
-			// though an open flag is already set.
+			// though an open flag is already set; the replay clears the mark.
 			isRetryingMenu = true;
 			saveStuck = stuck;
 			
@@ -394,6 +394,7 @@ public class GoalManager : MonoBehaviour {
 		if(!menuOpenWin && !menuOpenLose || isRetryingMenu){
 			
 			startMenuFadeIn = true;
+			isRetryingMenu = false;
 			
 		}
 		
@@ -789,6 +790,9 @@ public class GoalManager : MonoBehaviour {
 	
 	private void RetryPressed(){
 		
+		// The lose menu is left, so Update does not replay it once the level starts again.
+		menuOpenLose = false;
+		
 		// Each exit recycles the level before life bookkeeping and before loading the next state.
 		// Offline mode uses OfflineLifeManager and Facebook mode uses LifeManager; any other mode
 		// updates neither.
@@ -834,6 +838,9 @@ public class GoalManager : MonoBehaviour {
 	}
 	
 	private void NextLevelPressed(){
+		
+		// The win menu is left, so Update does not replay it once the next level's Gameplay is set.
+		menuOpenWin = false;
 		
 		levelManager.Recycle();
 		

@@ -117,9 +117,10 @@ public class GoldMenu : MonoBehaviour {
     {
         if (Application.loadedLevelName == "Start")
         {
-            // Only the graphics are hidden here, and menuOpen and the game state keep their
-            // values.
+            // The menu is hidden and counted closed, so it can open again; the game state keeps its
+            // value.
             Menu.SetActive(false);
+            menuOpen = false;
         }
     }
 

@@ -47,13 +47,16 @@ public class HeightMapCreator : MonoBehaviour {
 	}
 	
 	int size = 50;
+	private bool terrainLowered = false;
 	private void ApplyToTerrain()
 	{
 		terrain = GameObject.Find("Terrain").GetComponent<Terrain>();
 		Vector3 terrainPos = terrain.transform.position;
-		// This runs on every ApplyToTerrain call, so each call lowers the terrain by another 2.5
-		// units.
-		terrainPos.y -= 2.5f;
+		// The terrain goes 2.5 units below where it stood at the first call, however often this
+		// runs.
+		if(!terrainLowered)
+			terrainPos.y -= 2.5f;
+		terrainLowered = true;
 		terrain.transform.position = terrainPos;
 		
 		float[,] HeightMap = new float[terrain.terrainData.heightmapWidth, terrain.terrainData.heightmapHeight];

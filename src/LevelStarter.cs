@@ -259,9 +259,7 @@ public class LevelStarter : MonoBehaviour
 		
 		//set collider status
 		
-		if(active)
-			
-			GetComponent<BoxCollider>().enabled = true;
+		GetComponent<BoxCollider>().enabled = active;
 	}
 	
 	public tk2dSprite[] GetCircleSprites()

@@ -288,6 +288,9 @@ public class LifeManager : MonoBehaviour
 					lowestTime = item.ReservedUntil;
 				}
 			}
+			// With every session null no refill time is known, so a whole life time is counted.
+			if(lowestTime == System.DateTime.MaxValue)
+				lowestTime = currentServerTime.AddMinutes(getLifeTime);
 
 			//get time span difference
 			System.TimeSpan timeSpan = currentServerTime - lowestTime;

@@ -227,6 +227,7 @@ public class OfflineLifeManager : MonoBehaviour
 		// Fills slots in order; more than five entries would run past the array.
 		for (int i = 0; i < s.Length; i++) {
 			sessions [i] = s [i].ReservedUntil;
+			offlineManager.SaveString ("DateTime" + i, sessions [i].ToString ());
 		}
 	}
 	

@@ -230,20 +230,21 @@ public class OfflineManager : MonoBehaviour
     /// </summary>
     /// <param name="type"> use OfflineManager.SaveType.(ENUM VALUE) to tell the method which type of value type it is</param>
     /// <param name="name"> when saving data the name with which it is stored can be used to load it from memory</param>    
-    public void LoadPref(SaveType type, string name)
+    public object LoadPref(SaveType type, string name)
     {
         if (type == SaveType.Integer)
         {
-            LoadIntPref(name);
+            return LoadIntPref(name);
         }
         else if (type == SaveType.Float)
         {
-            LoadFloatPref(name);
+            return LoadFloatPref(name);
         }
         else if (type == SaveType.String)
         {
-            LoadStringPref(name);
+            return LoadStringPref(name);
         }
+        return null;
     }
 
     /// <summary>

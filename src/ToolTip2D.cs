@@ -60,6 +60,9 @@ public class ToolTip2D : MonoBehaviour
 		tt = (GameObject)Instantiate(Resources.Load("Tooltip/TooltipParent"));
 		tt.name = "TooltipParent";
 		tt.transform.parent = transform;
+		// Hidden until an object is pointed at, and no entry of the new list is shown yet.
+		tt.SetActive(false);
+		lastNum = -1;
 
 		tooltipBase = tt.transform.FindChild("Tooltip_Base").GetComponent<tk2dSlicedSprite>();
 		text = tt.transform.FindChild("Text").GetComponent<tk2dTextMesh>();

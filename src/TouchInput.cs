@@ -67,6 +67,8 @@ public class TouchInput : MonoBehaviour
 	{
 		if(GameState.GetState() == GameState.GState.WorldMap)
 		{
+			// Each press chooses anew; one that hits no level leaves none chosen.
+			hitNum = -1;
 			Ray ray = menuCam.ScreenPointToRay(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 30));
 			RaycastHit hit;
 			

@@ -61,6 +61,20 @@ public abstract class GameTest : IDisposable
 		Host.Step();
 	}
 
+	// A touch that EasyTouch reads in its own Update, inside a frame: added before a level loads, it
+	// comes before the level's scripts update.
+	protected class FrameTouch : MonoBehaviour
+	{
+		internal GameObject target;
+
+		void Update()
+		{
+			if (target != null)
+				Tap(target, GameObject.Find("MenuCam").camera);
+			target = null;
+		}
+	}
+
 	protected static void Run(float seconds)
 	{
 		Host.Run(seconds);

@@ -1,5 +1,6 @@
 using System;
 using System.Buffers.Binary;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -128,6 +129,12 @@ public class LivesTests : GameTest
 		Run(56f);
 		Assert.Equal("5", Text("LifeCount"));
 		Assert.Equal("Max", Text("LifeTimer"));
+
+		// A life lost with no session left to time it: a whole life time is counted, with no new request.
+		Lives().SetSessions(new List<DbSession> { null }, t.AddSeconds(140), false);
+		Host.Step(3);
+		Assert.Equal("4", Text("LifeCount"));
+		Assert.InRange(Timer(), 1204, 1205);
 	}
 
 	[Fact]

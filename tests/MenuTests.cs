@@ -137,6 +137,8 @@ public class MenuTests : GameTest
 	public void J16_PointingAtALevelShowsItsTooltip()
 	{
 		StartGame();
+		// The map's fresh tooltip waits hidden until something is pointed at.
+		Assert.Null(GameObject.Find("TooltipParent"));
 		GameObject level = Find("WorldCam/Anchor/Graphics/3/Background");
 		Point(level, Cam("WorldCam"));
 		GameObject tip = GameObject.Find("TooltipParent");

@@ -178,6 +178,7 @@ public class PlayTests : GameTest
 	public void J6_WinOpensTheMenuAndNextLevelSavesAndStartsIt()
 	{
 		StartGame();
+		FrameTouch touch = GameObject.Find("LifeManager").AddComponent<FrameTouch>();
 		TapLevel(1);
 		Goal.CheckVictory();
 		Run(1.9f);
@@ -188,7 +189,10 @@ public class PlayTests : GameTest
 		Assert.Equal("Well done!\nLevel 1 Clear!", win.FindChild("MenuText").GetComponent<tk2dTextMesh>().text);
 		Assert.False(win.FindChild("ShareBtn").gameObject.activeSelf);
 		Assert.Equal(0, Spent());
-		TapMenu("WinMenu", "NextLevelBtn");
+		// Tapped inside a frame, before the menu's own Update: the menu is not opened again. The level
+		// loads at the end of that frame and starts in the next.
+		touch.target = win.FindChild("NextLevelBtn").gameObject;
+		Host.Step(2);
 		Assert.Equal(2, PlayerPrefs.GetInt("CurrentLevel"));
 		AssertPlaying(2, 1);
 		Run(1);
@@ -237,12 +241,14 @@ public class PlayTests : GameTest
 	public void J7_GameOverOpensTheLoseMenuAndRetryStartsAgain()
 	{
 		StartGame();
+		FrameTouch touch = GameObject.Find("LifeManager").AddComponent<FrameTouch>();
 		TapLevel(1);
 		Goal.GameOver(false);
 		Run(1.1f);
 		Assert.Equal("Out of moves!\nLevel 1", GameObject.Find("LoseMenu").transform.FindChild("MenuText").GetComponent<tk2dTextMesh>().text);
 		Assert.Equal(GameState.GState.WinLoseMenu, State);
-		TapMenu("LoseMenu", "RetryBtn");
+		touch.target = GameObject.Find("LoseMenu").transform.FindChild("RetryBtn").gameObject;
+		Host.Step(2);
 		AssertPlaying(1, 2);
 	}
 

@@ -75,6 +75,7 @@ public class SceneryTests : GameTest
 		creator.CreateHeightMapTexture(4);
 		Assert.Equal(0f, map.GetPixel(128, 130).a);
 		Near(data.GetHeights(0, 0, 129, 129)[63, 64] * 600 - 4, Mesh(creator)[63 * 129 + 64].y);
+		Near(-2.5f, GameObject.Find("Terrain").transform.position.y);
 	}
 
 	[Fact]
