@@ -31,7 +31,7 @@ public class LifeManager : MonoBehaviour
 	//max lives
 	int maxLives = 5;
 	//life time here
-	int getLifeTime = 20;
+	int lifeTimeMinutes = 20;
 
 	bool firstLoad;
 
@@ -46,7 +46,7 @@ public class LifeManager : MonoBehaviour
 	//life timer
 	int LifeTimerStart = 20*60;
 	int LifeTimer = 20*60;
-	float currentTime;
+	float timerStartTime;
 
 	ServerRequests server;
 	LevelManager levelManager;
@@ -102,10 +102,10 @@ public class LifeManager : MonoBehaviour
 					{
 						FbDebug.Log("Sending session Request");
 						server.SessionRequest(false, false);
-						// Set just above zero so the next frame does not send another request
-						// before the reply arrives; WaitingForRequest also stops counting until
-						// SetSessions runs.
-						LifeTimer = 60*20 + 1;
+						// Set to a whole life time and a second, above zero, so the next frame does not
+						// send another request before the reply arrives; WaitingForRequest also stops
+						// counting until SetSessions runs.
+						LifeTimer = lifeTimeMinutes*60 + 1;
 						LState = LifeManagerState.WaitingForRequest;
 					}
 					else
@@ -113,7 +113,7 @@ public class LifeManager : MonoBehaviour
 						// Counts down from LifeTimerStart by real seconds since the last
 						// SetSessions, e.g. start 605 with 10 seconds gone shows 595, drawn as
 						// 09:55.
-						LifeTimer = LifeTimerStart - (int)(Time.realtimeSinceStartup - currentTime);
+						LifeTimer = LifeTimerStart - (int)(Time.realtimeSinceStartup - timerStartTime);
 						SetTimer(LifeTimer);
 					}
 					break;
@@ -235,7 +235,7 @@ public class LifeManager : MonoBehaviour
 		SetLowestSessionActive();
 
 		//for timer counter live
-		currentTime = Time.realtimeSinceStartup;
+		timerStartTime = Time.realtimeSinceStartup;
 
 		Debug.Log(offlineManager);
 		//save session timers
@@ -279,24 +279,24 @@ public class LifeManager : MonoBehaviour
 	
 			FbDebug.Log("Lowest time - " + lowestTime);
 			//loop through to find lowest time
-			foreach(var item in sessions)
+			foreach(var session in sessions)
 			{
 				//if the player has lost, a session will be null, so make sure we have taken that into account
-				if(item != null && item.ReservedUntil < lowestTime)
+				if(session != null && session.ReservedUntil < lowestTime)
 				{
-					FbDebug.Log("new Lowest time - " + item.ReservedUntil);
-					lowestTime = item.ReservedUntil;
+					FbDebug.Log("new Lowest time - " + session.ReservedUntil);
+					lowestTime = session.ReservedUntil;
 				}
 			}
 			// With every session null no refill time is known, so a whole life time is counted.
 			if(lowestTime == System.DateTime.MaxValue)
-				lowestTime = currentServerTime.AddMinutes(getLifeTime);
+				lowestTime = currentServerTime.AddMinutes(lifeTimeMinutes);
 
 			//get time span difference
 			System.TimeSpan timeSpan = currentServerTime - lowestTime;
 			FbDebug.Log("Current Timespan " + timeSpan.TotalSeconds);
 			//get seconds
-			LifeTimer = 20*60;
+			LifeTimer = lifeTimeMinutes*60;
 				LifeTimerStart = (int)timeSpan.TotalSeconds;
 
 			// The gap is made positive whether the session ends before or after server time, then

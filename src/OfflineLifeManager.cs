@@ -18,7 +18,7 @@ public class OfflineLifeManager : MonoBehaviour
 	/// <summary>
 	/// Seconds per refill: 1200 s is the 20 minutes used for the first reservation.
 	/// </summary>
-	int LifeTimeSpan = 1200;
+	int lifeTimeSeconds = 1200;
 	
 	float timer;
 	public int showLives;
@@ -53,13 +53,13 @@ public class OfflineLifeManager : MonoBehaviour
 	
 	public void LoadLives ()
 	{		
-		int tempLives = 0;
+		int reservedSlots = 0;
 		for (int i = 0; i < sessions.Length; i++) {
-			string temp = offlineManager.LoadStringPref ("DateTime" + i, "Error2");
+			string storedTime = offlineManager.LoadStringPref ("DateTime" + i, "Error2");
 			// A missing key yields the "Error2" default, so the slot counts as free.
-			if (!temp.Contains ("Error")) {
-				sessions [i] = DateTime.Parse (temp);
-				tempLives++;
+			if (!storedTime.Contains ("Error")) {
+				sessions [i] = DateTime.Parse (storedTime);
+				reservedSlots++;
 			} else {				
 				sessions [i] = DateTime.MinValue;
 			}
@@ -71,7 +71,7 @@ public class OfflineLifeManager : MonoBehaviour
 			lastSession = DateTime.MinValue;
 		}
 		
-		showLives = maxLives - tempLives;
+		showLives = maxLives - reservedSlots;
 		CheckSessions ();
 	}
 	
@@ -92,10 +92,10 @@ public class OfflineLifeManager : MonoBehaviour
 				if (sessions [i] == DateTime.MinValue) {	//find the current session that is free
 					//start time						
 					if (lastSession == DateTime.MinValue) {
-						lastSession = (DateTime.UtcNow + new TimeSpan (0, 20, 0));
+						lastSession = (DateTime.UtcNow + TimeSpan.FromSeconds (lifeTimeSeconds));
 						sessions [i] = lastSession;
 					} else {
-						sessions [i] = lastSession.AddSeconds (LifeTimeSpan);
+						sessions [i] = lastSession.AddSeconds (lifeTimeSeconds);
 						lastSession = sessions [i];
 					}
 					
@@ -117,8 +117,8 @@ public class OfflineLifeManager : MonoBehaviour
 	
 	public void CheckSessions ()
 	{
-		int count = 0;
-		int lowest = Int32.MinValue;
+		int freeSlots = 0;
+		int soonestRefill = Int32.MinValue;
 		
 		
 		for (int i = 0; i < sessions.Length; i++) {
@@ -132,44 +132,44 @@ public class OfflineLifeManager : MonoBehaviour
 					//the player has run out of time
 					sessions [i] = DateTime.MinValue;
 					offlineManager.SaveString ("DateTime" + i, sessions [i].ToString ());
-					count = count + 1;
+					freeSlots = freeSlots + 1;
 					if (currentSessID == i) {
 						currentSessID = -1;
 					}
 				} else {
 					// Keeps the negative span nearest zero, the soonest refill: -300 and -1500
 					// give -300, so the timer shows 300 s.
-					if ((int) timeSpan.TotalSeconds > lowest) {
+					if ((int) timeSpan.TotalSeconds > soonestRefill) {
 						//the session that ends first				
-						lowest = (int) timeSpan.TotalSeconds;
+						soonestRefill = (int) timeSpan.TotalSeconds;
 					}
 				}
 			} else {
-				count = count + 1;
+				freeSlots = freeSlots + 1;
 			}
 		}
 		// All lives back, so the next reservation starts a fresh chain from now.
-		if (count == maxLives && lastSession != DateTime.MinValue) {
+		if (freeSlots == maxLives && lastSession != DateTime.MinValue) {
 			lastSession = DateTime.MinValue;
 		}
-		if (count != currentLives) {
-			currentLives = count;
+		if (freeSlots != currentLives) {
+			currentLives = freeSlots;
 			// During play the life in use still shows until LostLevel drops it.
-			if (inGame && currentLives != 5) {
+			if (inGame && currentLives != maxLives) {
 				showLives = currentLives + 1;
 			} else {
 				showLives = currentLives;
 			}
 		}
 		
-		if (count != showLives) {
+		if (freeSlots != showLives) {
 			if (!inGame) {
-				showLives = count;
+				showLives = freeSlots;
 			}
 		}
 		if(server.GetMode() == FacebookConnection.PlayMode.Offline){
 			if (showLives != maxLives) {
-				lifeManager.SetTimer (lowest * -1);
+				lifeManager.SetTimer (soonestRefill * -1);
 			} else {
 				lifeManager.UpdateText ("Max");
 			}
@@ -203,12 +203,12 @@ public class OfflineLifeManager : MonoBehaviour
 	public void RemoveSingleSession ()
 	{
 		if (showLives < maxLives) {
-			DateTime lastIndex = DateTime.MinValue;
+			DateTime latestRefill = DateTime.MinValue;
 			int selectedIndex = 0;
 			for (int i = 0; i < sessions.Length; i++) {
 				// Picks the slot with the latest refill time, the life furthest from returning.
-				if (sessions [i] > lastIndex) {
-					lastIndex = sessions [i];
+				if (sessions [i] > latestRefill) {
+					latestRefill = sessions [i];
 					selectedIndex = i;
 				}
 			}
@@ -221,12 +221,12 @@ public class OfflineLifeManager : MonoBehaviour
 		
 	}
 	
-	public void SetSessions (DbSession[] s)
+	public void SetSessions (DbSession[] dbSessions)
 	{
 		DeleteAllSessions ();
 		// Fills slots in order; more than five entries would run past the array.
-		for (int i = 0; i < s.Length; i++) {
-			sessions [i] = s [i].ReservedUntil;
+		for (int i = 0; i < dbSessions.Length; i++) {
+			sessions [i] = dbSessions [i].ReservedUntil;
 			offlineManager.SaveString ("DateTime" + i, sessions [i].ToString ());
 		}
 	}
