@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System.Xml.XPath;
 
 
 /// <summary>
@@ -25,9 +24,9 @@ public class GroundManager : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		Collider cldr = GameObject.Find("NewTerrain").collider;
+		Collider terrainCollider = GameObject.Find("NewTerrain").collider;
 
-		for(int i=0; i< 4; i++)
+		for(int i=0; i< billboardMats.Length; i++)
 		{
 			billboardMats[i] = (Material)Resources.Load(string.Format("Billboards/Billboard{0}",i));
 		}
@@ -42,7 +41,7 @@ public class GroundManager : MonoBehaviour
 
 			// A ray that misses the collider adds no billboard, so fewer than AmountOfBillboards
 			// may exist.
-			if(cldr.Raycast(ray,out hit,40.0f))
+			if(terrainCollider.Raycast(ray,out hit,40.0f))
 			{
 				GameObject billboard = (GameObject)Instantiate(Resources.Load("GroundBillboard"));
 				billboard.transform.position = new Vector3(hit.point.x,hit.point.y+0.4f,hit.point.z);
@@ -52,17 +51,16 @@ public class GroundManager : MonoBehaviour
 				billboards.Add(billboard.GetComponent<GroundBillboard>());
 
 				// The 3.99 bound keeps the index in 0..3, matching the four loaded materials.
-				int mat = Mathf.FloorToInt(Random.Range(0.0f,3.99f));
-				billboard.GetComponent<GroundBillboard>().SetTexture(billboardMats[mat]);
+				int matIndex = Mathf.FloorToInt(Random.Range(0.0f,3.99f));
+				billboard.GetComponent<GroundBillboard>().SetTexture(billboardMats[matIndex]);
 			}
 		}
 	
-		GameObject tmpGO = (GameObject)this.gameObject;
-		tmpGO.AddComponent<CombineChildren>();
-		tmpGO.GetComponent<CombineChildren>().Combine();
+		gameObject.AddComponent<CombineChildren>();
+		gameObject.GetComponent<CombineChildren>().Combine();
 
-		// GetChildren looks for children named "Combined mesh", so it has to run after Combine.
-		GetChildren();
+		// This looks for children named "Combined mesh", so it has to run after Combine.
+		AddBillboardsToCombinedMeshes();
 
 		// Only the combined mesh stays visible; the separate billboards are kept but disabled.
 		for(int i=0; i<billboards.Count; i++)
@@ -75,7 +73,7 @@ public class GroundManager : MonoBehaviour
 	{
 	}
 
-	private void GetChildren()
+	private void AddBillboardsToCombinedMeshes()
 	{
 		for(int i=0; i<transform.childCount; i++)
 		{

@@ -10,8 +10,8 @@ public class HeightMapCreator : MonoBehaviour {
 	
 	public int heightMapSize = 2;
 	
-	private Vector2 first = Vector2.zero;
-	private Vector2 prevfirst = Vector2.zero;
+	private Vector2 curvePoint = Vector2.zero;
+	private Vector2 previousCurvePoint = Vector2.zero;
 	private Vector2 dir = Vector2.zero;
 	private Color col = new Color(1,1,1,1.0f);
 	
@@ -27,20 +27,20 @@ public class HeightMapCreator : MonoBehaviour {
 	
 	private float offsetY;
 	
-	private void MakeTerrainRough(float[,] HeightMap, float roughness, bool smooth) {
+	private void MakeTerrainRough(float[,] heights, float roughness, bool smooth) {
 		for (int x = 0; x < terrain.terrainData.heightmapWidth; x++)
 			for (int y = 0; y < terrain.terrainData.heightmapHeight; y++) {
 				// The noise is biased upward: roughness 0.03 adds a value between -0.027 and 0.03.
-				HeightMap[x,y] += Random.Range(-roughness + roughness * 0.1f, roughness);
+				heights[x,y] += Random.Range(-roughness + roughness * 0.1f, roughness);
 		}
 		
-		terrain.terrainData.SetHeights(0, 0, HeightMap);
+		terrain.terrainData.SetHeights(0, 0, heights);
 		
 		if(smooth)
 		{
-			HeightMap = terrain.terrainData.GetHeights(0, 0, terrain.terrainData.heightmapWidth, terrain.terrainData.heightmapHeight);
-			Smooth(HeightMap);
-			Smooth(HeightMap);
+			heights = terrain.terrainData.GetHeights(0, 0, terrain.terrainData.heightmapWidth, terrain.terrainData.heightmapHeight);
+			Smooth(heights);
+			Smooth(heights);
 			GetComponent<TerrainToMesh>().Export(offsetY);
 		}
 		
@@ -59,29 +59,29 @@ public class HeightMapCreator : MonoBehaviour {
 		terrainLowered = true;
 		terrain.transform.position = terrainPos;
 		
-		float[,] HeightMap = new float[terrain.terrainData.heightmapWidth, terrain.terrainData.heightmapHeight];
+		float[,] heights = new float[terrain.terrainData.heightmapWidth, terrain.terrainData.heightmapHeight];
 		
 		// The mapping is mirrored and halved: x=0 maps to 128 and x=255 maps to 0. The heightmap
 		// therefore needs at least 129 samples per side.
 		for (int x = 0; x < 256; x++)
 			for (int y = 0; y < 256; y++) 
 			{
-				Color col = heightMap.GetPixel(x,y);
+				Color pixel = heightMap.GetPixel(x,y);
 				// Background pixels (alpha 0.6) give height 0.036. Lane pixels have alpha 0 and
 				// give 0, which carves channels. Pixels that fail the test keep the array's
 				// initial 0.
-				if(col.r >=0.1f && col.g >= 0.05f && col.b > 0.05f)
+				if(pixel.r >=0.1f && pixel.g >= 0.05f && pixel.b > 0.05f)
 				{
 					int invx = (int)(((x*-1)+256)*0.5f);
 					int invy = (int)(((y*-1)+256)*0.5f);
-					HeightMap[invy,invx] = (col.a)*0.06f;
+					heights[invy,invx] = (pixel.a)*0.06f;
 				}
 			}
-		MakeTerrainRough(HeightMap,0.03f,false);
+		MakeTerrainRough(heights,0.03f,false);
 		
-		HeightMap = terrain.terrainData.GetHeights(0, 0, terrain.terrainData.heightmapWidth, terrain.terrainData.heightmapHeight);
-		Smooth(HeightMap);
-		Smooth(HeightMap);
+		heights = terrain.terrainData.GetHeights(0, 0, terrain.terrainData.heightmapWidth, terrain.terrainData.heightmapHeight);
+		Smooth(heights);
+		Smooth(heights);
 		GetComponent<TerrainToMesh>().Export(offsetY);
 	}
 	
@@ -138,9 +138,9 @@ public class HeightMapCreator : MonoBehaviour {
 		
 
 		// Get last point of first lane
-		prevfirst = FlowMapCreator.QuadraticBezierCurve(pos[6],pos[7],pos[8],1.0f);
+		previousCurvePoint = FlowMapCreator.QuadraticBezierCurve(pos[6],pos[7],pos[8],1.0f);
 		
-		// Lanes are drawn last to first, matching the seed for prevfirst.
+		// Lanes are drawn last to first, matching the seed for previousCurvePoint.
 		SetPixelsForHeightmap(pos[6],pos[7],pos[8]);
 		SetPixelsForHeightmap(pos[3],pos[4],pos[5]);
 		SetPixelsForHeightmap(pos[0],pos[1],pos[2]);
@@ -156,13 +156,13 @@ public class HeightMapCreator : MonoBehaviour {
 	void SetPixelsForHeightmap(Vector2 p1, Vector2 p2, Vector2 p3)
 	{
 			// t runs from 0.995 down to 0 in steps of 0.005. The t=1 end is only used to seed
-			// prevfirst.
+			// previousCurvePoint.
 			for (var i = 199; i >= 0; i--)
 			{
 				
-				first = FlowMapCreator.QuadraticBezierCurve(p1,p2,p3,i*0.005f);
+				curvePoint = FlowMapCreator.QuadraticBezierCurve(p1,p2,p3,i*0.005f);
 					
-				dir = first-prevfirst;
+				dir = curvePoint-previousCurvePoint;
 				dir.Normalize();
 				// Shifts the normalized direction from -1..1 into 0..1 so it fits a colour
 				// channel; for example (1,0) becomes (1,0.5).
@@ -173,16 +173,15 @@ public class HeightMapCreator : MonoBehaviour {
 				col.r = 0.5f+dir.x*0.1f;
 				col.g = 0.5f-dir.y*0.1f;
 				
-				float color = col.r+col.g*0.2f;
 				col.b = 0.55f;
-				col.a = color;
+				col.a = col.r+col.g*0.2f;
 				
 				// Stamps a square with sides of 2*heightMapSize+1 pixels, which is 5x5 at the
 				// default.
 				for (var x = -heightMapSize; x < heightMapSize+1; x++)
 				for (var y = -heightMapSize; y < heightMapSize+1; y++) 
 				{
-					Vector2 p = new Vector2(first.x+x,first.y+y);
+					Vector2 p = new Vector2(curvePoint.x+x,curvePoint.y+y);
 
 					Color heightCol = heightMap.GetPixel((int)p.x,(int)p.y);
 					heightCol.r = dir.x;
@@ -196,7 +195,7 @@ public class HeightMapCreator : MonoBehaviour {
 
 				}
 
-				prevfirst = first;
+				previousCurvePoint = curvePoint;
 			}
 
 		}
@@ -233,9 +232,9 @@ public class HeightMapCreator : MonoBehaviour {
 		offsetY = posOffsetY;
 		
 		terrain = GameObject.Find("Terrain").GetComponent<Terrain>();
-		float[,] HeightMap = new float[terrain.terrainData.heightmapWidth, terrain.terrainData.heightmapHeight];
+		float[,] heights = new float[terrain.terrainData.heightmapWidth, terrain.terrainData.heightmapHeight];
 		// A zero array with zero roughness yields flat terrain at height 0 before it is smoothed
 		// and exported.
-		MakeTerrainRough(HeightMap,0.0f,true);
+		MakeTerrainRough(heights,0.0f,true);
 	}
 }

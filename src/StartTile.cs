@@ -14,7 +14,7 @@ public class StartTile : MonoBehaviour
 	
 	void Awake()
 	{
-		charManager = GameObject.Find ("CharacterManager").GetComponent<CharacterManager>() as CharacterManager;
+		charManager = GameObject.Find ("CharacterManager").GetComponent<CharacterManager>();
 	}
 	
 	// Use this for initialization
@@ -69,42 +69,42 @@ public class StartTile : MonoBehaviour
 	void SetTileNumbers()
 	{
 		BetterList<BoxCollider> tiles = new BetterList<BoxCollider>();
-		GameObject[] gObjs;
+		GameObject[] taggedObjects;
 		
-		gObjs = GameObject.FindGameObjectsWithTag("StartTile");
-		for(int i=0; i<gObjs.Length; i++)
+		taggedObjects = GameObject.FindGameObjectsWithTag("StartTile");
+		for(int i=0; i<taggedObjects.Length; i++)
 		{
-			tiles.Add(gObjs[i].GetComponent<BoxCollider>() as BoxCollider);
+			tiles.Add(taggedObjects[i].GetComponent<BoxCollider>());
 		}
 		
-		gObjs = GameObject.FindGameObjectsWithTag("NormalTile");
-		for(int i=0; i<gObjs.Length; i++)
+		taggedObjects = GameObject.FindGameObjectsWithTag("NormalTile");
+		for(int i=0; i<taggedObjects.Length; i++)
 		{
-			tiles.Add(gObjs[i].GetComponent<BoxCollider>() as BoxCollider);
+			tiles.Add(taggedObjects[i].GetComponent<BoxCollider>());
 		}
 		
-		gObjs = GameObject.FindGameObjectsWithTag("1ColorTile");
-		for(int i=0; i<gObjs.Length; i++)
+		taggedObjects = GameObject.FindGameObjectsWithTag("1ColorTile");
+		for(int i=0; i<taggedObjects.Length; i++)
 		{
-			tiles.Add(gObjs[i].GetComponent<BoxCollider>() as BoxCollider);
+			tiles.Add(taggedObjects[i].GetComponent<BoxCollider>());
 		}
 		
-		gObjs = GameObject.FindGameObjectsWithTag("2ColorTile");
-		for(int i=0; i<gObjs.Length; i++)
+		taggedObjects = GameObject.FindGameObjectsWithTag("2ColorTile");
+		for(int i=0; i<taggedObjects.Length; i++)
 		{
-			tiles.Add(gObjs[i].GetComponent<BoxCollider>() as BoxCollider);
+			tiles.Add(taggedObjects[i].GetComponent<BoxCollider>());
 		}
 		
-		gObjs = GameObject.FindGameObjectsWithTag("GoalTile");
-		for(int i=0; i<gObjs.Length; i++)
+		taggedObjects = GameObject.FindGameObjectsWithTag("GoalTile");
+		for(int i=0; i<taggedObjects.Length; i++)
 		{
-			tiles.Add(gObjs[i].GetComponent<BoxCollider>() as BoxCollider);
+			tiles.Add(taggedObjects[i].GetComponent<BoxCollider>());
 		}
 		
-		gObjs = GameObject.FindGameObjectsWithTag("Teleport");
-		for(int i=0; i<gObjs.Length; i++)
+		taggedObjects = GameObject.FindGameObjectsWithTag("Teleport");
+		for(int i=0; i<taggedObjects.Length; i++)
 		{
-			tiles.Add(gObjs[i].GetComponent<BoxCollider>() as BoxCollider);
+			tiles.Add(taggedObjects[i].GetComponent<BoxCollider>());
 		}
 		
 		for(int i=0; i<tiles.size; i++)
@@ -143,7 +143,7 @@ public class StartTile : MonoBehaviour
 		Vector3 newPos = player.transform.position;
 		player.GetComponent<Player>().LoadColliders ();
 		
-		Player playerCC = player.GetComponent<Player>();
+		Player playerComponent = player.GetComponent<Player>();
 
 		// Tiles are 2 units apart, so each case targets the next tile. Direction 0 maps to player
 		// direction 2 and 2 maps to 0, while 1 and 3 keep their values. Any other direction moves
@@ -152,32 +152,32 @@ public class StartTile : MonoBehaviour
 		{
 			case 0: 
 				newPos.z += 2;
-				playerCC.SetTargetRotation(new Vector3(0,0,0));
-				playerCC.SetCurrentDirection(2);
-				playerCC.Move(2, true);
-				playerCC.SetStartPositionGhost (newPos);
+				playerComponent.SetTargetRotation(new Vector3(0,0,0));
+				playerComponent.SetCurrentDirection(2);
+				playerComponent.Move(2, true);
+				playerComponent.SetStartPositionGhost (newPos);
 				break;
 			case 1: 
 				newPos.x -= 2;
-				playerCC.SetTargetRotation(new Vector3(0,-90,0));
-				playerCC.SetCurrentDirection(1);
-				playerCC.Move(1, true);
-				playerCC.SetStartPositionGhost (newPos);
+				playerComponent.SetTargetRotation(new Vector3(0,-90,0));
+				playerComponent.SetCurrentDirection(1);
+				playerComponent.Move(1, true);
+				playerComponent.SetStartPositionGhost (newPos);
 				break;
 			case 2: 
 				newPos.z -= 2;
 				// 179 rather than 180 degrees.
-				playerCC.SetTargetRotation(new Vector3(0,179,0));
-				playerCC.SetCurrentDirection(0);
-				playerCC.Move(0, true);
-				playerCC.SetStartPositionGhost (newPos);
+				playerComponent.SetTargetRotation(new Vector3(0,179,0));
+				playerComponent.SetCurrentDirection(0);
+				playerComponent.Move(0, true);
+				playerComponent.SetStartPositionGhost (newPos);
 				break;
 			case 3: 
 				newPos.x += 2;				
-				playerCC.SetTargetRotation(new Vector3(0,90,0));
-				playerCC.SetCurrentDirection(3);
-				playerCC.Move(3, true);
-				playerCC.SetStartPositionGhost (newPos);
+				playerComponent.SetTargetRotation(new Vector3(0,90,0));
+				playerComponent.SetCurrentDirection(3);
+				playerComponent.Move(3, true);
+				playerComponent.SetStartPositionGhost (newPos);
 				break;
 		}
 		

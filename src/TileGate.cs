@@ -12,8 +12,8 @@ public class TileGate : MonoBehaviour
 	private GameObject keyhole;
 	private ParticleSystem particleSystem;
 	
-	private Hashtable htScaleBottom = new Hashtable(); 
-	private Hashtable htScaleTop = new Hashtable();
+	private Hashtable htScaleGate = new Hashtable(); 
+	private Hashtable htScaleKeyhole = new Hashtable();
 	private Hashtable htRotateTop = new Hashtable();
 	
 	/// <summary>
@@ -41,18 +41,18 @@ public class TileGate : MonoBehaviour
 	{
 		keyhole = transform.FindChild("Keyhole").gameObject;
 		top = transform.FindChild("Keyhole").FindChild("Top").gameObject;
-		particleSystem = transform.FindChild("Particle").GetComponent<ParticleSystem>() as ParticleSystem;
+		particleSystem = transform.FindChild("Particle").GetComponent<ParticleSystem>();
 		gate = transform.FindChild("Gate").gameObject;
 		
-		htScaleBottom.Add("z", 0.25f);
-		htScaleBottom.Add("time", 0.25f);
-		htScaleBottom.Add("easetype", iTween.EaseType.easeInCubic);
+		htScaleGate.Add("z", 0.25f);
+		htScaleGate.Add("time", 0.25f);
+		htScaleGate.Add("easetype", iTween.EaseType.easeInCubic);
 
-		htScaleTop.Add("x", 0.01f);
-		htScaleTop.Add("y", 0.01f);
-		htScaleTop.Add("z", 0.01f);
-		htScaleTop.Add("easetype", iTween.EaseType.easeOutCubic);
-		htScaleTop.Add("time", 0.35f);
+		htScaleKeyhole.Add("x", 0.01f);
+		htScaleKeyhole.Add("y", 0.01f);
+		htScaleKeyhole.Add("z", 0.01f);
+		htScaleKeyhole.Add("easetype", iTween.EaseType.easeOutCubic);
+		htScaleKeyhole.Add("time", 0.35f);
 		
 		htRotateTop.Add("y", -45f);
 		htRotateTop.Add("easetype", iTween.EaseType.easeInOutCubic);
@@ -101,10 +101,10 @@ public class TileGate : MonoBehaviour
 		yield return new WaitForSeconds(0.05f);
 		
 		iTween.RotateAdd(top, htRotateTop);
-		iTween.ScaleTo(gate, htScaleBottom);
+		iTween.ScaleTo(gate, htScaleGate);
 
 		yield return new WaitForSeconds(0.5f);
-		iTween.ScaleTo(keyhole, htScaleTop);
+		iTween.ScaleTo(keyhole, htScaleKeyhole);
 		
 		yield return new WaitForSeconds(0.25f);
 		particleSystem.Play();

@@ -15,7 +15,7 @@ public class TileManager : MonoBehaviour
 	BoxCollider[] normalTiles;
 	TileBase[] goalTiles;
 
-	int amountOfTiles;
+	int colorTileCount;
 	Material matGreen, matWhite, matYellow, matRed;
 	Material gateGreen, gateYellow, gateRed;
 
@@ -29,38 +29,37 @@ public class TileManager : MonoBehaviour
 	/// </summary>
 	public void LoadTileObjects()
 	{
-		// This resets on every load, so it ends up counting only the color tiles, not all tiles.
-		amountOfTiles = 0;
+		colorTileCount = 0;
 
 		//Gathering the colortiles
-		GameObject[] colorTileTemp = GameObject.FindGameObjectsWithTag("1ColorTile");
-		colorTiles = new TileBase[colorTileTemp.Length];
+		GameObject[] colorTileObjs = GameObject.FindGameObjectsWithTag("1ColorTile");
+		colorTiles = new TileBase[colorTileObjs.Length];
 
 		//adding them to the list
-		for(int i = 0; i< colorTileTemp.Length; i++)
+		for(int i = 0; i< colorTileObjs.Length; i++)
 		{
 
-			// amountOfTiles starts at 0 and rises with i, so it always equals i here.
-			colorTiles[amountOfTiles] = colorTileTemp[i].GetComponent<TileBase>();
+			// colorTileCount starts at 0 and rises with i, so it always equals i here.
+			colorTiles[colorTileCount] = colorTileObjs[i].GetComponent<TileBase>();
 
-			amountOfTiles++;
+			colorTileCount++;
 		}
 
 		//gathering the normaltiles
-		GameObject[] normalTileTemp = GameObject.FindGameObjectsWithTag("NormalTile");
+		GameObject[] normalTileObjs = GameObject.FindGameObjectsWithTag("NormalTile");
 		GameObject[] teleports = GameObject.FindGameObjectsWithTag("Teleport");
 		// Teleports go after the normal tiles in one array. With 10 normal tiles and 2 teleports,
 		// the teleports sit at indices 10 and 11.
-		normalTiles = new BoxCollider[normalTileTemp.Length + teleports.Length];
+		normalTiles = new BoxCollider[normalTileObjs.Length + teleports.Length];
 
-		for(int i = 0; i < normalTileTemp.Length; i++)
+		for(int i = 0; i < normalTileObjs.Length; i++)
 		{
-			normalTiles[i] = normalTileTemp[i].GetComponent<BoxCollider>();
+			normalTiles[i] = normalTileObjs[i].GetComponent<BoxCollider>();
 		}
 
 		for(int i = 0; i < teleports.Length; i++)
 		{
-			normalTiles[normalTileTemp.Length + i] = teleports[i].GetComponent<BoxCollider>();
+			normalTiles[normalTileObjs.Length + i] = teleports[i].GetComponent<BoxCollider>();
 		}
 
 
@@ -81,8 +80,6 @@ public class TileManager : MonoBehaviour
 	/// </summary>
 	public GameObject GetGameObjectByTileNumber(int ID)
 	{
-		int totalTiles = colorTiles.Length + normalTiles.Length + goalTiles.Length;
-
 		for(int i = 0; i < colorTiles.Length; i++)
 		{
 			if(colorTiles[i].GetComponent<TileNumber>().GetNumber() == ID)

@@ -7,34 +7,34 @@ public class ToolTip2D : MonoBehaviour
 	/// Shared by every instance. It is cleared on each level load, so objects must register again
 	/// afterwards.
 	/// </summary>
-	static List<ToolTipBase> gObjs = new List<ToolTipBase>();
+	static List<ToolTipBase> tooltips = new List<ToolTipBase>();
 	static int ID = 0;
 
-	GameObject tt;
+	GameObject tooltipParent;
 	tk2dSlicedSprite tooltipBase;
-	tk2dTextMesh text;
+	tk2dTextMesh textMesh;
 
 	int currentID = -1, lastNum = -1;
 	int loopNum = 0;
 
 	void Start () 
 	{
-		if(tt == null)
+		if(tooltipParent == null)
 		{
-			tt = transform.FindChild("TooltipParent").gameObject;
+			tooltipParent = transform.FindChild("TooltipParent").gameObject;
 		}
 
 		if(tooltipBase == null)
 		{
-			tooltipBase = tt.transform.FindChild("Tooltip_Base").GetComponent<tk2dSlicedSprite>();
+			tooltipBase = tooltipParent.transform.FindChild("Tooltip_Base").GetComponent<tk2dSlicedSprite>();
 		}
 
-		if(text == null)
+		if(textMesh == null)
 		{
-			text = tt.transform.FindChild("Text").GetComponent<tk2dTextMesh>();
+			textMesh = tooltipParent.transform.FindChild("Text").GetComponent<tk2dTextMesh>();
 		}
 
-		tt.SetActive(false);
+		tooltipParent.SetActive(false);
 	}
 
 	void OnEnable()
@@ -49,23 +49,23 @@ public class ToolTip2D : MonoBehaviour
 
 	void OnLevelWasLoaded(int level)
 	{
-		gObjs.Clear();
+		tooltips.Clear();
 
-		if(tt != null)
+		if(tooltipParent != null)
 		{
-			Destroy(tt);
+			Destroy(tooltipParent);
 		}
 
 		// A fresh tooltip is loaded from Resources for each level and parented under this object.
-		tt = (GameObject)Instantiate(Resources.Load("Tooltip/TooltipParent"));
-		tt.name = "TooltipParent";
-		tt.transform.parent = transform;
+		tooltipParent = (GameObject)Instantiate(Resources.Load("Tooltip/TooltipParent"));
+		tooltipParent.name = "TooltipParent";
+		tooltipParent.transform.parent = transform;
 		// Hidden until an object is pointed at, and no entry of the new list is shown yet.
-		tt.SetActive(false);
+		tooltipParent.SetActive(false);
 		lastNum = -1;
 
-		tooltipBase = tt.transform.FindChild("Tooltip_Base").GetComponent<tk2dSlicedSprite>();
-		text = tt.transform.FindChild("Text").GetComponent<tk2dTextMesh>();
+		tooltipBase = tooltipParent.transform.FindChild("Tooltip_Base").GetComponent<tk2dSlicedSprite>();
+		textMesh = tooltipParent.transform.FindChild("Text").GetComponent<tk2dTextMesh>();
 	}
 
 	void ClearTooltips(bool val)
@@ -74,12 +74,12 @@ public class ToolTip2D : MonoBehaviour
 
 	void Update () 
 	{
-		if(loopNum >= gObjs.Count)
+		if(loopNum >= tooltips.Count)
 		{
 			loopNum = 0;
 		}
 
-		if(gObjs.Count > 0)
+		if(tooltips.Count > 0)
 		{
 			Ray ray;
 			RaycastHit hit;
@@ -88,16 +88,16 @@ public class ToolTip2D : MonoBehaviour
 			// With 12 entries the frames check 0–4, 5–9, 10–11, then wrap to 0.
 			int loopTill = loopNum + 5;
 
-			if(loopTill >= gObjs.Count)
+			if(loopTill >= tooltips.Count)
 			{
-				loopTill = gObjs.Count;
+				loopTill = tooltips.Count;
 			}
 
 			for(int i = loopNum; i < loopTill; i++)
 			{
-				ray = gObjs[i].GetCamera().ScreenPointToRay(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 30));
+				ray = tooltips[i].GetCamera().ScreenPointToRay(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 30));
 				
-				if(gObjs[i].gObj.collider.Raycast(ray, out hit, 100.0f))
+				if(tooltips[i].gObj.collider.Raycast(ray, out hit, 100.0f))
 				{
 					currentID = i;
 					// While the pointer hovers, scanning restarts at the hit entry, so that entry
@@ -117,7 +117,7 @@ public class ToolTip2D : MonoBehaviour
 			{
 				if(lastNum != -1)
 				{
-					tt.SetActive(false);
+					tooltipParent.SetActive(false);
 				}
 
 				loopNum = loopTill;
@@ -132,42 +132,42 @@ public class ToolTip2D : MonoBehaviour
 		// and takes its layer, so the same camera draws it.
 		if(lastNum != num)
 		{
-			Debug.LogWarning(gObjs[num].text);
-			text.text = gObjs[num].text;
+			Debug.LogWarning(tooltips[num].text);
+			textMesh.text = tooltips[num].text;
 			
-			tt.transform.parent = gObjs[num].gObj.transform;
-			tt.transform.localPosition = new Vector3(gObjs[num].GetOffset().x, gObjs[num].GetOffset().y, -5 + gObjs[num].GetOffset().z);
-			tt.transform.localScale = new Vector3(0.3f * gObjs[num].GetScale().x, 0.3f * gObjs[num].GetScale().y, 0.3f);
+			tooltipParent.transform.parent = tooltips[num].gObj.transform;
+			tooltipParent.transform.localPosition = new Vector3(tooltips[num].GetOffset().x, tooltips[num].GetOffset().y, -5 + tooltips[num].GetOffset().z);
+			tooltipParent.transform.localScale = new Vector3(0.3f * tooltips[num].GetScale().x, 0.3f * tooltips[num].GetScale().y, 0.3f);
 			
-			tt.layer = gObjs[num].gObj.layer;
+			tooltipParent.layer = tooltips[num].gObj.layer;
 			
-			tooltipBase.gameObject.layer = tt.layer;
-			text.gameObject.layer = tt.layer;
+			tooltipBase.gameObject.layer = tooltipParent.layer;
+			textMesh.gameObject.layer = tooltipParent.layer;
 			
 			// Width is 30 per character and height is 100 per started block of 40 characters. 50
 			// characters gives 1500 by 200.
-			tooltipBase.dimensions = new Vector2(text.text.Length * 30.0f, Mathf.CeilToInt(text.text.Length / 40.0f)  * 100.0f);
+			tooltipBase.dimensions = new Vector2(textMesh.text.Length * 30.0f, Mathf.CeilToInt(textMesh.text.Length / 40.0f)  * 100.0f);
 		}
 
 		if(lastNum == -1)
 		{
-			tt.SetActive(true);
+			tooltipParent.SetActive(true);
 		}
 	}
 
 	/// <summary>
 	/// Uses a scale of (1, 1).
 	/// </summary>
-	public static void AddToList(GameObject gObj, Camera c, string tooltipText, Vector3 offset)
+	public static void AddToList(GameObject gObj, Camera cam, string tooltipText, Vector3 offset)
 	{
-		AddToList(gObj, c, tooltipText, offset, new Vector2(1, 1));
+		AddToList(gObj, cam, tooltipText, offset, new Vector2(1, 1));
 	}
 
-	public static void AddToList(GameObject gObj, Camera c, string tooltipText, Vector3 offset, Vector2 scale)
+	public static void AddToList(GameObject gObj, Camera cam, string tooltipText, Vector3 offset, Vector2 scale)
 	{
-		ToolTipBase ttb = new ToolTipBase();
-		ttb.SetToolTip(gObj, c, tooltipText, ID, offset, scale);
-		gObjs.Add(ttb);
+		ToolTipBase tooltip = new ToolTipBase();
+		tooltip.SetToolTip(gObj, cam, tooltipText, ID, offset, scale);
+		tooltips.Add(tooltip);
 		ID++;
 	}
 }
