@@ -15,12 +15,12 @@ public class AutoRotate : MonoBehaviour
 	}
 	
 	// Update is called once per frame
-	float tempVal;
+	float pulsePhase;
 	void Update ()
 	{
-		tempVal += Time.deltaTime * 2;
+		pulsePhase += Time.deltaTime * 2;
  		transform.Rotate(new Vector3 (0,0,1),-RotationSpeed * Time.deltaTime);
 		// Start leaves sprite null without a tk2dSprite, so this object must have one.
-		sprite.scale = new Vector3(2 + (Mathf.Sin(tempVal) * 0.25f), 2 + (Mathf.Sin(tempVal) * 0.25f), 2);
+		sprite.scale = new Vector3(2 + (Mathf.Sin(pulsePhase) * 0.25f), 2 + (Mathf.Sin(pulsePhase) * 0.25f), 2);
 	}
 }

@@ -12,7 +12,7 @@ public class BlinkScriptGuiText : MonoBehaviour
 	bool fadeOutWorld;
 	void Awake(){
 		FadeOutBackground = GameObject.Find("StartBackground").GetComponent<tk2dSprite>();
-		for(int i = 0; i < 4; i ++)
+		for(int i = 0; i < FadeOutBackgroundWhite.Length; i ++)
 		{
 			// Expects four children named Whitey0 to Whitey3 under StartBackground.
 			FadeOutBackgroundWhite[i] = FadeOutBackground.transform.FindChild("Whitey" + i).GetComponent<tk2dSprite>();
@@ -32,13 +32,13 @@ public class BlinkScriptGuiText : MonoBehaviour
 		if(!fadeOutWorld)
 		{
 			sinValue += Time.deltaTime * 2;
-			float varie = Mathf.Sin(sinValue);
+			float pulse = Mathf.Sin(sinValue);
 			// Taking the absolute value gives two pulses per sine period; alpha stays between 0.3
 			// and 1.
-			if(varie < 0f)
-				varie *= -1f;
+			if(pulse < 0f)
+				pulse *= -1f;
 			Color c= text.color;
-			c.a = 0.3f + (varie * 0.7f);
+			c.a = 0.3f + (pulse * 0.7f);
 			text.color = c;
 			Color color = FadeOutBackground.color;
 			color.a = 1f;

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class BufferMovement : MonoBehaviour
 {
-	Transform sLine;
+	Transform straightLine;
 	Transform turnLine;
 	Transform backLine;
 	Transform arrowLine;
@@ -81,7 +81,7 @@ public class BufferMovement : MonoBehaviour
 		// always given out in index order.
 		for(int i = 0; i < straightNumber; i++)
 		{
-			Straight[i].transform.parent = sLine;
+			Straight[i].transform.parent = straightLine;
 			Straight[i].name = "BMovementStraight";
 			Straight[i].tag = "BufferObject";
 			Straight[i].SetActive(false);
@@ -121,10 +121,10 @@ public class BufferMovement : MonoBehaviour
 	void Start () 
 	{
 		// Each holder must have at least the size count of children, otherwise GetChild throws.
-		sLine = transform.FindChild("MovementStraights");
+		straightLine = transform.FindChild("MovementStraights");
 		for(int i = 0; i < sizeStraight; i++)
 		{
-			Straight[i] = sLine.GetChild(i).gameObject;
+			Straight[i] = straightLine.GetChild(i).gameObject;
 			Straight[i].SetActive(false);
 		}
 		

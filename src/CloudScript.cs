@@ -80,10 +80,10 @@ public class CloudScript : MonoBehaviour {
         // mid-scene.
         float xPos = UnityEngine.Random.Range(-85f, 725f);
         randMoveSpeed = UnityEngine.Random.Range(1f,3f);
-        int clousType = UnityEngine.Random.Range(1, 3);
+        int cloudType = UnityEngine.Random.Range(1, 3);
 
         transform.position = new Vector3(xPos, yPos,11);
-        sprite.SetSprite(string.Format("Cloud{0}", clousType));
+        sprite.SetSprite(string.Format("Cloud{0}", cloudType));
         fadeIn = true;
     }
 }

@@ -25,7 +25,7 @@ public class FacebookConnection : MonoBehaviour {
 	ButtonClass facebookButton = new ButtonClass();
 	ButtonClass offlineButton = new ButtonClass();
 	public static PlayMode mode = PlayMode.None;
-	GameObject guiButton, guiButton2;
+	GameObject guiText, guiText2;
 	public enum PlayMode { None, Offline, Facebook };
 	
 	
@@ -44,19 +44,19 @@ public class FacebookConnection : MonoBehaviour {
 		if(offlineButton.gameObject == null){
 			offlineButton.SetGameObject(cam.transform.FindChild("Anchor (LowerCenter)").FindChild("OfflineButton").gameObject);
 		}
-		if(guiButton == null)
+		if(guiText == null)
 		{
-			guiButton = cam.transform.FindChild("Anchor (LowerCenter)").FindChild("GUI Text").gameObject;
+			guiText = cam.transform.FindChild("Anchor (LowerCenter)").FindChild("GUI Text").gameObject;
 		}
-		if(guiButton2 == null)
+		if(guiText2 == null)
 		{
-			guiButton2 = cam.transform.FindChild("Anchor (LowerCenter)").FindChild("GUI Text2").gameObject;
+			guiText2 = cam.transform.FindChild("Anchor (LowerCenter)").FindChild("GUI Text2").gameObject;
 		}
 		offlineManager = GetComponent<OfflineManager>();
 		
 		HideButtons();
-		guiButton.SetActive(false);
-		guiButton2.SetActive(false);
+		guiText.SetActive(false);
+		guiText2.SetActive(false);
 		
 		// The short delay lets other components finish their Start before offline mode is set and
 		// loaded.
@@ -73,8 +73,8 @@ public class FacebookConnection : MonoBehaviour {
 	}
 	public void LoadFacebookConnection(){
 		mode = PlayMode.Facebook;
-		guiButton.SetActive(true);
-		guiButton2.SetActive(true);
+		guiText.SetActive(true);
+		guiText2.SetActive(true);
 		// Disabled until FB.Init calls back, where SetInit enables it again.
 		enabled = false;
 		FB.Init(SetInit,OnHideUnity);

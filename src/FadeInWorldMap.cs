@@ -11,7 +11,7 @@ public class FadeInWorldMap : MonoBehaviour {
 	tk2dSprite FadeOutBackground;
 	
 	List<tk2dSprite> sprites = new List<tk2dSprite>();
-	List<tk2dSlicedSprite> ssprites = new List<tk2dSlicedSprite>();
+	List<tk2dSlicedSprite> slicedSprites = new List<tk2dSlicedSprite>();
 	
 	tk2dSprite[] FadeOutBackgroundWhite = new tk2dSprite[4];
 	
@@ -44,7 +44,7 @@ public class FadeInWorldMap : MonoBehaviour {
 		
 			// Expects exactly four children named "Whitey0" to "Whitey3" under StartBackground; a
 			// missing one throws here.
-			for(int i = 0; i < 4; i++)
+			for(int i = 0; i < FadeOutBackgroundWhite.Length; i++)
 			{
 				FadeOutBackgroundWhite[i] = FadeOutBackground.transform.FindChild("Whitey"+i).GetComponent<tk2dSprite>();
 			}
@@ -60,18 +60,18 @@ public class FadeInWorldMap : MonoBehaviour {
 				sprites[i].color = co;
 			}
 			
-			for(int i = 0; i < ssprites.Count; i++)
+			for(int i = 0; i < slicedSprites.Count; i++)
 			{
-				Color co = ssprites[i].color;
+				Color co = slicedSprites[i].color;
 				co.a = fadeAlpha;
-				ssprites[i].color = co;
+				slicedSprites[i].color = co;
 			}
 		}
 	}
 	
 	void Update()
 	{
-		int levelInt;
+		int levelNumber;
 		
 		if(startFading)
 		{
@@ -102,9 +102,9 @@ public class FadeInWorldMap : MonoBehaviour {
 				// at 40% alpha, e.g. 0.4 when fully faded in.
 				if(sprites[i].name == "Background")
 				{
-					if(int.TryParse(sprites[i].transform.parent.name, out levelInt))
+					if(int.TryParse(sprites[i].transform.parent.name, out levelNumber))
 					{
-						if(levelInt > levelManager.GetCurrentMaxLevel())
+						if(levelNumber > levelManager.GetCurrentMaxLevel())
 						{
 							co.a = fadeAlpha*0.4f;
 						}
@@ -120,11 +120,11 @@ public class FadeInWorldMap : MonoBehaviour {
 				}
 				else if(sprites[i].name.Contains("LevelCircle"))
 				{
-					if(int.TryParse(sprites[i].transform.parent.name, out levelInt))
+					if(int.TryParse(sprites[i].transform.parent.name, out levelNumber))
 					{
 						// Circles use >= while backgrounds use >, so at max level 5 the level 5
 						// circle is dimmed but its background is not.
-						if(levelInt >= levelManager.GetCurrentMaxLevel())
+						if(levelNumber >= levelManager.GetCurrentMaxLevel())
 						{
 							co.a = fadeAlpha*0.4f;
 						}
@@ -147,15 +147,15 @@ public class FadeInWorldMap : MonoBehaviour {
 			}
 			
 			//Set sliced sprites' color
-			for(int i = 0; i < ssprites.Count; i++)
+			for(int i = 0; i < slicedSprites.Count; i++)
 			{
-				Color co = ssprites[i].color;
+				Color co = slicedSprites[i].color;
 				
-				if(ssprites[i].name == "Background")
+				if(slicedSprites[i].name == "Background")
 				{
-					if(int.TryParse(ssprites[i].transform.parent.name, out levelInt))
+					if(int.TryParse(slicedSprites[i].transform.parent.name, out levelNumber))
 					{
-						if(levelInt > levelManager.GetCurrentMaxLevel())
+						if(levelNumber > levelManager.GetCurrentMaxLevel())
 						{
 							co.a = fadeAlpha*0.4f;
 						}
@@ -169,11 +169,11 @@ public class FadeInWorldMap : MonoBehaviour {
 						co.a = fadeAlpha;
 					}
 				}
-				else if(ssprites[i].name.Contains("LevelCircle"))
+				else if(slicedSprites[i].name.Contains("LevelCircle"))
 				{
-					if(int.TryParse(ssprites[i].transform.parent.name, out levelInt))
+					if(int.TryParse(slicedSprites[i].transform.parent.name, out levelNumber))
 					{
-						if(levelInt >= levelManager.GetCurrentMaxLevel())
+						if(levelNumber >= levelManager.GetCurrentMaxLevel())
 						{
 							co.a = fadeAlpha*0.4f;
 						}
@@ -192,20 +192,20 @@ public class FadeInWorldMap : MonoBehaviour {
 					co.a = fadeAlpha;
 				}
 				
-				ssprites[i].color = co;
+				slicedSprites[i].color = co;
 			}
 			
-			Color coo = FadeOutBackground.color;
+			Color overlayColor = FadeOutBackground.color;
 			// The white overlay fades out exactly as the map fades in, so their alphas always sum
 			// to 1.
-			coo.a = (1-fadeAlpha);
+			overlayColor.a = (1-fadeAlpha);
 			
-			for(int j=0; j < 4; j++)
+			for(int j=0; j < FadeOutBackgroundWhite.Length; j++)
 			{
-				FadeOutBackgroundWhite[j].color = coo;
+				FadeOutBackgroundWhite[j].color = overlayColor;
 			}
 			
-			FadeOutBackground.color = coo;
+			FadeOutBackground.color = overlayColor;
 		}
 	}
 	
@@ -239,7 +239,7 @@ public class FadeInWorldMap : MonoBehaviour {
 			}
 			else if(obj.transform.GetChild(i).GetComponent<tk2dSlicedSprite>() != null)
 			{
-				ssprites.Add(obj.transform.GetChild(i).GetComponent<tk2dSlicedSprite>());
+				slicedSprites.Add(obj.transform.GetChild(i).GetComponent<tk2dSlicedSprite>());
 			}
 			
 			AddChildrenToList(obj.transform.GetChild(i).gameObject);

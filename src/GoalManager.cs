@@ -271,8 +271,7 @@ public class GoalManager : MonoBehaviour {
 	
 	private void PlayerLoaded(bool val){
 		// Expects exactly one object tagged Player to exist when PlayerStart fires.
-		GameObject tempPlayer = GameObject.FindGameObjectWithTag("Player");
-		this.player = tempPlayer.GetComponent<Player>();
+		this.player = GameObject.FindGameObjectWithTag("Player").GetComponent<Player>();
 	}
 	
 	/// <summary>
@@ -861,13 +860,11 @@ public class GoalManager : MonoBehaviour {
 	
 	private void SharePressed(){
 		
-		Facebook.FacebookDelegate callback = ShareCallback;
-		
 		// Posts to the user's own feed, with the current level number in both the caption and the
 		// description.
 		FB.Feed(toId: FB.UserId, link: "https://apps.facebook.com/morphicpuzzle", linkName: "Morphic Puzzle", 
 			 linkCaption: "I just beat level " + levelManager.GetCurrentLevel() + " in morphic puzzle",
-			 linkDescription: "I just beat level " + levelManager.GetCurrentLevel() + " in morphic puzzle", callback: callback);
+			 linkDescription: "I just beat level " + levelManager.GetCurrentLevel() + " in morphic puzzle", callback: ShareCallback);
 	}
 	
 	private void ShareCallback(FBResult response){

@@ -81,7 +81,7 @@ public class LevelStarter : MonoBehaviour
 
 
 		//set thumbnails
-		for(int i = 0; i < 4; ++i)
+		for(int i = 0; i < thumbnails.Length; ++i)
 		{
 			// Each button needs children Thumbnail-0 to Thumbnail-3, one per friend slot, or
 			// FindChild returns null and gameObject throws.
@@ -127,19 +127,19 @@ public class LevelStarter : MonoBehaviour
 		if(user.CurrentLevel == levelNum)
 		{
 			//if there is more room
-			if(friendsAdded < 4)
+			if(friendsAdded < friends.Length)
 			{
-				bool cont = true;
+				bool isNewFriend = true;
 				//make sure the friend isnt already added
 				for(int i = 0; i < friends.Length; ++i)
 				{
 					if(friends[i] != null)
 					{
 						if(friends[i].FacebookId == user.FacebookId)
-							cont = false;
+							isNewFriend = false;
 					}
 				}
-				if(cont)
+				if(isNewFriend)
 				{
 					// LoadImage replaces the 32x32 placeholder with the decoded picture's own
 					// size.

@@ -47,7 +47,7 @@ public class LoadingText : MonoBehaviour
 	void CheckText()
 	{
 		//index of item to remove
-		int remove = -1;
+		int removeIndex = -1;
 		text.text = string.Empty;
 		//add all list objects to the loading text
 		for(int i = 0; i < loading.Count; ++i)
@@ -67,21 +67,21 @@ public class LoadingText : MonoBehaviour
 				// from F at time 0 toward 0 as time nears 2, stepping 0.1 each 0.1 second tick.
 				if(loading[i].time < 2)
 				{
-					int timex = (int)(15f - loading[i].time*7.5f);
-					string hex = timex.ToString("X");
+					int alphaDigit = (int)(15f - loading[i].time*7.5f);
+					string hex = alphaDigit.ToString("X");
 					loading[i].textColor = string.Format("^cFFF{0}", hex);
 					loading[i].time += .1f;
 				}
 				else
 		//remove that object from the list
-					remove = i;
+					removeIndex = i;
 			}
 		}
 		//commit changes
 		text.Commit();
 		//remove object from list
-		if(remove != -1)
-			loading.RemoveAt(remove);
+		if(removeIndex != -1)
+			loading.RemoveAt(removeIndex);
 		// Reschedules itself, polling every 0.1 seconds after a first wait of 0.5 seconds.
 		Invoke("CheckText", .1f);
 	}

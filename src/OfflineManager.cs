@@ -178,7 +178,7 @@ public class OfflineManager : MonoBehaviour
 
         //Load everything and set game state
         
-        TextBox.ShowText("Welcome!", string.Format("Welcome"), true, 3f, 1);
+        TextBox.ShowText("Welcome!", "Welcome", true, 3f, 1);
         Application.LoadLevel("World");
         // The game state is set right after the world scene is requested.
         GameState.SetState(GameState.GState.WorldMap, GameState.SubGState.WorldMap);        

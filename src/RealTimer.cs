@@ -22,7 +22,7 @@ public class RealTimer : MonoBehaviour {
 			
 			// Averages over the whole window rather than one frame, e.g. 30 frames in 0.5 s gives
 			// 60 fps.
-			this.fps = (float)(this.frames / (timeNow - this.lastInterval ));
+			this.fps = this.frames / (timeNow - this.lastInterval );
 			this.frames = 0;
 			
 			this.lastInterval = timeNow;

@@ -14,7 +14,7 @@ public class RotateCamera : MonoBehaviour {
 
 	float scaleTimer = 0.0f;
 	int rotationDir = 0;
-	bool scaleSize = false;
+	bool isScaling = false;
 	bool isZooming = false;
 
 	void Start () {
@@ -35,7 +35,7 @@ public class RotateCamera : MonoBehaviour {
 	}
 
 	void Update () {
-		if (scaleSize == true) {
+		if (isScaling == true) {
 			if(scaleTimer < 0.5) {
 				scaleTimer += Time.deltaTime;
 				
@@ -65,7 +65,7 @@ public class RotateCamera : MonoBehaviour {
 					cameraFollow.SetFollowPlayer(true);
 				}
 				
-				scaleSize = false;
+				isScaling = false;
 				isZooming = false;
 			}
 		}
@@ -79,11 +79,11 @@ public class RotateCamera : MonoBehaviour {
 			// position.
 			cameraFollow.SetFollowPlayer (false);
 			iTween.MoveTo (cameraFollow.gameObject, iTween.Hash ("x", overviewPos.x, "y", overviewPos.y, "z", overviewPos.z, "time", 0.5f));
-			scaleSize = true;
+			isScaling = true;
 		}
 		else if(state == ZoomState.Out) {
 			state = ZoomState.In;
-			scaleSize = true;
+			isScaling = true;
 		}
 	}
 }

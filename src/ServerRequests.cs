@@ -31,18 +31,18 @@ public class ServerRequests : MonoBehaviour
 		string[] ids = new string[friends.data.Count];
 		for(int i = 0; i < ids.Length; i++)
 			ids[i] = friends.data[i].FacebookId;
-		JsonData reply = JsonMapper.ToObject(GameServer.GetPlayers(ids))["players"];
-		FriendUser[] users = new FriendUser[reply.Count];
+		JsonData players = JsonMapper.ToObject(GameServer.GetPlayers(ids))["players"];
+		FriendUser[] users = new FriendUser[players.Count];
 		for(int i = 0; i < users.Length; i++)
 		{
-			string id = (string)reply[i]["id"];
+			string id = (string)players[i]["id"];
 			foreach(FriendUser friend in friends.data)
 			{
 				if(friend.FacebookId == id)
 					users[i] = friend;
 			}
-			users[i].CurrentLevel = (int)reply[i]["level"];
-			users[i].PictureString = (string)reply[i]["picture"];
+			users[i].CurrentLevel = (int)players[i]["level"];
+			users[i].PictureString = (string)players[i]["picture"];
 		}
 		GetComponent<FacebookConnection>().SetFriends(users);
 	}
