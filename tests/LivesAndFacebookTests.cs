@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Lives offline (J8) and from the game server (J9).
+/// Lives offline and from the game server.
 /// </summary>
 public class LivesTests : GameTest
 {
@@ -24,7 +24,7 @@ public class LivesTests : GameTest
 	static LifeManager Lives() { return GameObject.Find("LifeManager").GetComponent<LifeManager>(); }
 
 	[Fact]
-	public void J8_ALevelStartSpendsALifeForTwentyMinutesAndALossKeepsItSpent()
+	public void ALevelStartSpendsALifeForTwentyMinutesAndALossKeepsItSpent()
 	{
 		StartGame();
 		Assert.Equal("5", Text("LifeCount"));
@@ -45,7 +45,7 @@ public class LivesTests : GameTest
 	}
 
 	[Fact]
-	public void J8_ARetryChainsTwentyMinutesLaterAndAWinGivesBackOnlyTheLifeInUse()
+	public void ARetryChainsTwentyMinutesLaterAndAWinGivesBackOnlyTheLifeInUse()
 	{
 		StartGame();
 		TapLevel(1);
@@ -65,7 +65,7 @@ public class LivesTests : GameTest
 	}
 
 	[Fact]
-	public void J8_SavedLivesComeBackAtLaunchEndedOnesFreedAndTheChainGoesOnFromLastSession()
+	public void SavedLivesComeBackAtLaunchEndedOnesFreedAndTheChainGoesOnFromLastSession()
 	{
 		Save("DateTime0", 5);
 		Save("DateTime1", -1);
@@ -82,7 +82,7 @@ public class LivesTests : GameTest
 	}
 
 	[Fact]
-	public void J8_RemoveSingleSessionFreesTheLatestAndDeleteAllSessionsEveryOne()
+	public void RemoveSingleSessionFreesTheLatestAndDeleteAllSessionsEveryOne()
 	{
 		Save("DateTime0", 25);
 		Save("DateTime1", 45);
@@ -107,7 +107,7 @@ public class LivesTests : GameTest
 	static readonly DateTime t = new DateTime(2030, 1, 1, 12, 0, 0, DateTimeKind.Utc);
 
 	[Fact]
-	public void J9_ServerSessionsSetTheLivesAndTheTimerAsksAgainWhenItRunsOut()
+	public void ServerSessionsSetTheLivesAndTheTimerAsksAgainWhenItRunsOut()
 	{
 		FacebookTests.SignIn();
 		GameServer.SetTime(t);
@@ -138,7 +138,7 @@ public class LivesTests : GameTest
 	}
 
 	[Fact]
-	public void J9_TheTimerGoesToTheSoonestSessionAndDuringALevelTheLifeInUseStillShows()
+	public void TheTimerGoesToTheSoonestSessionAndDuringALevelTheLifeInUseStillShows()
 	{
 		FacebookTests.SignIn();
 		TapLevel(1);
@@ -155,7 +155,7 @@ public class LivesTests : GameTest
 }
 
 /// <summary>
-/// Facebook mode: sign-in and friends on the map (J10), invites (J11), share and completion (J12).
+/// Facebook mode: sign-in and friends on the map, invites, share and completion.
 /// </summary>
 public class FacebookTests : GameTest
 {
@@ -195,7 +195,7 @@ public class FacebookTests : GameTest
 	}
 
 	[Fact]
-	public void J10_QuittingTellsTheServerThePlayerLeftOnlyInFacebookMode()
+	public void QuittingTellsTheServerThePlayerLeftOnlyInFacebookMode()
 	{
 		SignIn();
 		Host.Quit();
@@ -206,7 +206,7 @@ public class FacebookTests : GameTest
 	}
 
 	[Fact]
-	public void J10_SignInPlacesEachFriendsPictureOnTheirLevelWithTheirName()
+	public void SignInPlacesEachFriendsPictureOnTheirLevelWithTheirName()
 	{
 		SignIn(Friend("f1", 3, 16), Friend("f2", 25, 8));
 		Assert.Equal("Ann Lee", FacebookConnection.User_Name);
@@ -222,7 +222,7 @@ public class FacebookTests : GameTest
 	}
 
 	[Fact]
-	public void J10_AtMostFourALevelAndFriendsBackOnTheMapAfterALevel()
+	public void AtMostFourALevelAndFriendsBackOnTheMapAfterALevel()
 	{
 		SignIn(Friend("f1", 2), Friend("f2", 2), Friend("f3", 2), Friend("f4", 2), Friend("f5", 2), new FbAccount("f6", "No", "Player"));
 		Assert.True(Connection().GetIsDoneWithFriends());
@@ -238,7 +238,7 @@ public class FacebookTests : GameTest
 	}
 
 	[Fact]
-	public void J10_AFailedSignInPlacesNobodyAndAWinPostsNoCompletion()
+	public void AFailedSignInPlacesNobodyAndAWinPostsNoCompletion()
 	{
 		GameServer.SetPlayer("f1", 1, Png(4, 4));
 		SignIn(null);
@@ -254,7 +254,7 @@ public class FacebookTests : GameTest
 	}
 
 	[Fact]
-	public void J11_TheInviteButtonSendsTheRequestUnderTheInviteMenuAndItsAnswerClosesIt()
+	public void TheInviteButtonSendsTheRequestUnderTheInviteMenuAndItsAnswerClosesIt()
 	{
 		SignIn();
 		GameObject loading = GameObject.Find("2DCam").transform.FindChild("LoadingScreen").FindChild("Background").gameObject;
@@ -269,7 +269,7 @@ public class FacebookTests : GameTest
 	}
 
 	[Fact]
-	public void J11_OfflineTheInviteButtonHides()
+	public void OfflineTheInviteButtonHides()
 	{
 		StartGame();
 		Run(1f);
@@ -277,7 +277,7 @@ public class FacebookTests : GameTest
 	}
 
 	[Fact]
-	public void J11_NoInviteFromTheGoldShopAndInvitePeopleSendsWithoutAMenu()
+	public void NoInviteFromTheGoldShopAndInvitePeopleSendsWithoutAMenu()
 	{
 		SignIn();
 		GameObject invite = GameObject.Find("InviteButton");
@@ -294,7 +294,7 @@ public class FacebookTests : GameTest
 	}
 
 	[Fact]
-	public void J12_AWinPostsTheCompletionAndShareFeedsTheLevel()
+	public void AWinPostsTheCompletionAndShareFeedsTheLevel()
 	{
 		SignIn();
 		TapLevel(1);

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The menus: gold shop (J13), options (J14), loading overlay and list (J15), tooltips (J16).
+/// The menus: gold shop, options, loading overlay and list, tooltips.
 /// </summary>
 public class MenuTests : GameTest
 {
@@ -69,7 +69,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J13_CoinButtonOpensTheShopWhosePacksStayUnpaid()
+	public void CoinButtonOpensTheShopWhosePacksStayUnpaid()
 	{
 		PlayerPrefs.SetInt("Gold", 250);
 		StartGame();
@@ -95,7 +95,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J14_OptionsPanelSetsShadowsAndHoldToRun()
+	public void OptionsPanelSetsShadowsAndHoldToRun()
 	{
 		StartLevel1();
 		Light light = GameObject.Find("Directional Light").GetComponent<Light>();
@@ -120,7 +120,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J15_LoadingOverlayShowsAndHides()
+	public void LoadingOverlayShowsAndHides()
 	{
 		StartGame();
 		Messenger<string>.Broadcast("StartLoading", "");
@@ -134,7 +134,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J16_PointingAtALevelShowsItsTooltip()
+	public void PointingAtALevelShowsItsTooltip()
 	{
 		StartGame();
 		// The map's fresh tooltip waits hidden until something is pointed at.
@@ -152,7 +152,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J13_MessageOpensOverSubStatesAndCloseRoutesThem()
+	public void MessageOpensOverSubStatesAndCloseRoutesThem()
 	{
 		StartLevel1();
 		Assert.Equal(GameState.GState.Gameplay, GameState.GetState());
@@ -185,7 +185,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J14_SavedChoicesComeBackAndTheWindowsExcludeEachOther()
+	public void SavedChoicesComeBackAndTheWindowsExcludeEachOther()
 	{
 		PlayerPrefs.SetInt("ShadowOption", 0);
 		PlayerPrefs.SetInt("HoldMouseToRun", 1);
@@ -217,7 +217,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J15_LoadingTextListsEntriesAndFadesFinishedOnes()
+	public void LoadingTextListsEntriesAndFadesFinishedOnes()
 	{
 		StartGame();
 		LoadingText list = GameObject.Find("LoadingList").GetComponent<LoadingText>();
@@ -238,7 +238,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void J16_TheListStartsAgainAfterALevelLoad()
+	public void TheListStartsAgainAfterALevelLoad()
 	{
 		StartGame();
 		Vector3 levelOne = Cam("WorldCam").WorldToScreenPoint(Find("WorldCam/Anchor/Graphics/1/Background").transform.position);

@@ -9,7 +9,7 @@ using Face = TileGate.FacingDirection;
 using Kind = BufferMovement.MovementType;
 
 /// <summary>
-/// The parts a caller uses (J17 to J24), started by their calls and messages, frames running.
+/// The parts a caller uses, started by their calls and messages, frames running.
 /// </summary>
 public class PartsTests : GameTest
 {
@@ -41,7 +41,7 @@ public class PartsTests : GameTest
 	}
 
 	[Fact]
-	public void J17_GameStateTakesAllowedStepsKeepsThreeBackAndOverrides()
+	public void GameStateTakesAllowedStepsKeepsThreeBackAndOverrides()
 	{
 		GS[] states = { GS.Gameplay, GS.WorldMap, GS.Gameplay, GS.WorldMap, GS.BuyGoldMenu, GS.Gameplay };
 		Sub[] subs = { Sub.Gameplay, Sub.None, Sub.BuyMoves, Sub.WorldMap, Sub.None, Sub.WinLoseMenu };
@@ -64,7 +64,7 @@ public class PartsTests : GameTest
 	}
 
 	[Fact]
-	public void J17_EachStateLeadsOnlyToItsListedStates()
+	public void EachStateLeadsOnlyToItsListedStates()
 	{
 		string[] table = ("Start:,WorldMap,|WorldMap:,Gameplay,BuyGoldMenu,GoldConfirmationMenu,InviteMenu,|Gameplay:,WinLoseMenu,GoldConfirmationMenu,GameMenu,BuyGoldMenu,InviteMenu,BuyGuideMenu,"
 			+ "|WinLoseMenu:,WorldMap,GoldConfirmationMenu,Gameplay,|GameMenu:,Gameplay,WorldMap,|GoldConfirmationMenu:,BuyGoldMenu,Gameplay,WorldMap,WinLoseMenu,"
@@ -81,7 +81,7 @@ public class PartsTests : GameTest
 	}
 
 	[Fact]
-	public void J18_MessengerCallsEachArityUntilRemovedAndRefusesOtherSignatures()
+	public void MessengerCallsEachArityUntilRemovedAndRefusesOtherSignatures()
 	{
 		List<string> heard = new List<string>();
 		Callback c0 = () => heard.Add("0");
@@ -90,42 +90,42 @@ public class PartsTests : GameTest
 		Callback<int, string, bool> c3 = (a, b, c) => heard.Add("3:" + a + b + c);
 		Action all = () =>
 		{
-			Messenger.Broadcast("J18.0");
-			Messenger<int>.Broadcast("J18.1", 7);
-			Messenger<int, string>.Broadcast("J18.2", 1, "a");
-			Messenger<int, string, bool>.Broadcast("J18.3", 2, "b", true);
+			Messenger.Broadcast("Event0");
+			Messenger<int>.Broadcast("Event1", 7);
+			Messenger<int, string>.Broadcast("Event2", 1, "a");
+			Messenger<int, string, bool>.Broadcast("Event3", 2, "b", true);
 		};
-		Messenger.AddListener("J18.0", c0);
-		Messenger<int>.AddListener("J18.1", c1);
-		Messenger<int>.AddListener("J18.1", c1b);
-		Messenger<int, string>.AddListener("J18.2", c2);
-		Messenger<int, string, bool>.AddListener("J18.3", c3);
+		Messenger.AddListener("Event0", c0);
+		Messenger<int>.AddListener("Event1", c1);
+		Messenger<int>.AddListener("Event1", c1b);
+		Messenger<int, string>.AddListener("Event2", c2);
+		Messenger<int, string, bool>.AddListener("Event3", c3);
 		all();
-		Messenger<int>.RemoveListener("J18.1", c1);
-		Messenger.RemoveListener("J18.0", c0);
-		Messenger<int, string>.RemoveListener("J18.2", c2);
-		Messenger<int, string, bool>.RemoveListener("J18.3", c3);
+		Messenger<int>.RemoveListener("Event1", c1);
+		Messenger.RemoveListener("Event0", c0);
+		Messenger<int, string>.RemoveListener("Event2", c2);
+		Messenger<int, string, bool>.RemoveListener("Event3", c3);
 		all();
-		Messenger<int>.RemoveListener("J18.1", c1b);
+		Messenger<int>.RemoveListener("Event1", c1b);
 		all();
 		Assert.Equal(new[] { "0", "1:7", "1b:7", "2:1a", "3:2bTrue", "1b:7" }, heard);
-		Assert.Contains("J18.1", Assert.ThrowsAny<Exception>(() => Messenger<int>.Broadcast("J18.1", 1, MessengerMode.RequireListener)).Message);
-		Assert.ThrowsAny<Exception>(() => Messenger<int>.RemoveListener("J18.1", c1b));
+		Assert.Contains("Event1", Assert.ThrowsAny<Exception>(() => Messenger<int>.Broadcast("Event1", 1, MessengerMode.RequireListener)).Message);
+		Assert.ThrowsAny<Exception>(() => Messenger<int>.RemoveListener("Event1", c1b));
 
 		// One signature an event: other ones fail, the listener stays.
 		Callback<bool> x = v => heard.Add("x");
-		Messenger<bool>.AddListener("J18.x", x);
-		Assert.ThrowsAny<Exception>(() => Messenger<int>.AddListener("J18.x", c1));
-		Assert.ThrowsAny<Exception>(() => Messenger<int>.RemoveListener("J18.x", c1));
-		Assert.Contains("J18.x", Assert.ThrowsAny<Exception>(() => Messenger<int>.Broadcast("J18.x", 1)).Message);
-		Assert.ThrowsAny<Exception>(() => Messenger.Broadcast("J18.x"));
-		Messenger<bool>.Broadcast("J18.x", true);
+		Messenger<bool>.AddListener("Eventx", x);
+		Assert.ThrowsAny<Exception>(() => Messenger<int>.AddListener("Eventx", c1));
+		Assert.ThrowsAny<Exception>(() => Messenger<int>.RemoveListener("Eventx", c1));
+		Assert.Contains("Eventx", Assert.ThrowsAny<Exception>(() => Messenger<int>.Broadcast("Eventx", 1)).Message);
+		Assert.ThrowsAny<Exception>(() => Messenger.Broadcast("Eventx"));
+		Messenger<bool>.Broadcast("Eventx", true);
 		Assert.Equal("x", heard[heard.Count - 1]);
-		Messenger<bool>.RemoveListener("J18.x", x);
+		Messenger<bool>.RemoveListener("Eventx", x);
 	}
 
 	[Fact]
-	public void J19_FallingTileDropsSidesOnFirstStepAndMiddleOnNextMove()
+	public void FallingTileDropsSidesOnFirstStepAndMiddleOnNextMove()
 	{
 		FallingTile tile = Falling(out GameObject middle, out GameObject sides);
 		tile.LoadTile();
@@ -151,7 +151,7 @@ public class PartsTests : GameTest
 	}
 
 	[Fact]
-	public void J19_SetStepsClampsAndAOneStepTileFallsOnlyWhileThePlayerStays()
+	public void SetStepsClampsAndAOneStepTileFallsOnlyWhileThePlayerStays()
 	{
 		FallingTile tile = Falling(out GameObject middle, out GameObject sides);
 		tile.SetSteps(0);
@@ -177,7 +177,7 @@ public class PartsTests : GameTest
 	}
 
 	[Fact]
-	public void J20_OneWayTileTurnsItsArrowAndSpinsOverHalfASecond()
+	public void OneWayTileTurnsItsArrowAndSpinsOverHalfASecond()
 	{
 		GameObject g = Levels.Obj("OneWayTile");
 		Transform arrow = Levels.Obj("Circle Arrow", g).transform;
@@ -216,7 +216,7 @@ public class PartsTests : GameTest
 	}
 
 	[Fact]
-	public void J21_TileGateOpensOnTheKeyAndResetsItsPose()
+	public void TileGateOpensOnTheKeyAndResetsItsPose()
 	{
 		GameObject g = Levels.Box(Levels.Obj("TileGate"), 2, 1, 2);
 		Transform gate = Levels.Obj("Gate", g).Add<MeshRenderer>().transform, keyhole = Levels.Obj("Keyhole", g).transform, top = Levels.Obj("Top", keyhole.gameObject).transform;
@@ -262,7 +262,7 @@ public class PartsTests : GameTest
 	}
 
 	[Fact]
-	public void J22_LevelTilesAreNumberedCollectedAndOccupiedAfterTheirDelay()
+	public void LevelTilesAreNumberedCollectedAndOccupiedAfterTheirDelay()
 	{
 		StartGame();
 		TapLevel(1);
@@ -291,7 +291,7 @@ public class PartsTests : GameTest
 	}
 
 	[Fact]
-	public void J22_TileManagerSearchesColourThenNormalThenGoalTilesAndHolesStartEmpty()
+	public void TileManagerSearchesColourThenNormalThenGoalTilesAndHolesStartEmpty()
 	{
 		Func<string, int, GameObject> tile = (tag, n) =>
 		{
@@ -318,7 +318,7 @@ public class PartsTests : GameTest
 	}
 
 	[Fact]
-	public void J23_BufferMovementHandsOutMarkersInOrderAndTakesThemAllBack()
+	public void BufferMovementHandsOutMarkersInOrderAndTakesThemAllBack()
 	{
 		GameObject buffer = Levels.Obj("BufferMovement"), path = Levels.Obj("Path");
 		Transform[] holders = Array.ConvertAll(new[] { "MovementStraights", "MovementTurns", "MovementBacks", "MovementArrows" }, n => Levels.Obj(n, buffer).transform);
@@ -349,7 +349,7 @@ public class PartsTests : GameTest
 	}
 
 	[Fact]
-	public void J24_CameraZoomsOutFollowsThePlayerAndZoomsBackIn()
+	public void CameraZoomsOutFollowsThePlayerAndZoomsBackIn()
 	{
 		StartGame();
 		TapLevel(1);

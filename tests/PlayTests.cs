@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Playing offline (J1 to J7): launch, title, map, picking and starting a level, winning, losing.
+/// Playing offline: launch, title, map, picking and starting a level, winning, losing.
 /// </summary>
 public class PlayTests : GameTest
 {
@@ -58,7 +58,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J1_LaunchGoesOfflineReadsTheSaveAndLoadsTheMap()
+	public void LaunchGoesOfflineReadsTheSaveAndLoadsTheMap()
 	{
 		PlayerPrefs.SetInt("Gold", 250);
 		PlayerPrefs.SetInt("CowCharacter", 1);
@@ -84,7 +84,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J2_TitlePulsesThenFadesIntoTheMap()
+	public void TitlePulsesThenFadesIntoTheMap()
 	{
 		Host.LoadFirstLevel();
 		Host.Step(3);
@@ -105,7 +105,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J3_LevelButtonsShowDoneCurrentAndLocked()
+	public void LevelButtonsShowDoneCurrentAndLocked()
 	{
 		Save(3, 0);
 		StartGame();
@@ -119,7 +119,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J4_TapOnAPlayableLevelSpendsALifeAndStartsIt()
+	public void TapOnAPlayableLevelSpendsALifeAndStartsIt()
 	{
 		Save(2, 0);
 		StartGame();
@@ -128,7 +128,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J4_LockedLevelClickDenierAndCoinButtonStartNothing()
+	public void LockedLevelClickDenierAndCoinButtonStartNothing()
 	{
 		StartGame();
 		TapLevel(2);
@@ -146,7 +146,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J4_NoLifeLeftStartsNothing()
+	public void NoLifeLeftStartsNothing()
 	{
 		Save(1, 5);
 		StartGame();
@@ -156,7 +156,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J5_LevelStartPlacesTheCharacterAndTheCamera()
+	public void LevelStartPlacesTheCharacterAndTheCamera()
 	{
 		StartGame();
 		TapLevel(1);
@@ -175,7 +175,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J6_WinOpensTheMenuAndNextLevelSavesAndStartsIt()
+	public void WinOpensTheMenuAndNextLevelSavesAndStartsIt()
 	{
 		StartGame();
 		FrameTouch touch = GameObject.Find("LifeManager").AddComponent<FrameTouch>();
@@ -200,7 +200,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J6_WorldButtonSavesAndReturnsToTheMap_AReplayKeepsTheProgress()
+	public void WorldButtonSavesAndReturnsToTheMap_AReplayKeepsTheProgress()
 	{
 		Save(3, 0);
 		StartGame();
@@ -221,7 +221,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J6_AMenuAskedOutsideGameplayOpensOnceGameplayIsBack()
+	public void AMenuAskedOutsideGameplayOpensOnceGameplayIsBack()
 	{
 		StartGame();
 		TapLevel(1);
@@ -238,7 +238,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J7_GameOverOpensTheLoseMenuAndRetryStartsAgain()
+	public void GameOverOpensTheLoseMenuAndRetryStartsAgain()
 	{
 		StartGame();
 		FrameTouch touch = GameObject.Find("LifeManager").AddComponent<FrameTouch>();
@@ -253,7 +253,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J7_StuckWorldButtonAndGameOverArguments()
+	public void StuckWorldButtonAndGameOverArguments()
 	{
 		StartGame();
 		TapLevel(1);
@@ -274,7 +274,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void J7_OnlyTheFirstEndOpensAMenuUntilMovesAreBought()
+	public void OnlyTheFirstEndOpensAMenuUntilMovesAreBought()
 	{
 		StartGame();
 		TapLevel(1);

@@ -6,7 +6,7 @@ using UnityEngine.Advertisements;
 using Xunit;
 
 /// <summary>
-/// The terrain, the ground, the scenery scripts and the small parts (J25 to J31), on the few
+/// The terrain, the ground, the scenery scripts and the small parts, on the few
 /// objects each needs, frames running.
 /// </summary>
 public class SceneryTests : GameTest
@@ -47,7 +47,7 @@ public class SceneryTests : GameTest
 	static Vector3[] Mesh(HeightMapCreator creator) { return creator.GetComponent<MeshFilter>().mesh.vertices; }
 
 	[Fact]
-	public void J25_LanesAreDrawnCarvedRoughenedSmoothedAndExported()
+	public void LanesAreDrawnCarvedRoughenedSmoothedAndExported()
 	{
 		HeightMapCreator creator = Terrain(out TerrainData data);
 		Texture2D map = Lanes(creator);
@@ -79,7 +79,7 @@ public class SceneryTests : GameTest
 	}
 
 	[Fact]
-	public void J25_WithoutRiverTheTerrainIsFlat()
+	public void WithoutRiverTheTerrainIsFlat()
 	{
 		HeightMapCreator creator = Terrain(out TerrainData data);
 		Lanes(creator);
@@ -90,7 +90,7 @@ public class SceneryTests : GameTest
 	}
 
 	[Fact]
-	public void J26_BillboardsAreScatteredOnTheGroundCombinedAndHidden()
+	public void BillboardsAreScatteredOnTheGroundCombinedAndHidden()
 	{
 		Levels.Box(Levels.Obj("NewTerrain"), 20, 1, 20);
 		GameObject ground = Levels.Obj("Ground").Add<GroundManager>();
@@ -116,7 +116,7 @@ public class SceneryTests : GameTest
 	}
 
 	[Fact]
-	public void J27_SpinnersTurnAndBillboardsFaceTheCamera()
+	public void SpinnersTurnAndBillboardsFaceTheCamera()
 	{
 		Camera cam = MainCamera(0, 5, -10);
 		GameObject auto = Levels.Obj("Auto").Add<tk2dSprite>().Add<AutoRotate>();
@@ -144,7 +144,7 @@ public class SceneryTests : GameTest
 	}
 
 	[Fact]
-	public void J27_CloudsDriftArrowBlinksParticlesStop()
+	public void CloudsDriftArrowBlinksParticlesStop()
 	{
 		tk2dSprite cloud = Levels.Obj("Cloud").Add<tk2dSprite>().AddComponent<CloudScript>().GetComponent<tk2dSprite>();
 		GameObject arrow = Levels.Obj("LevelArrow").Add<tk2dSprite>().Add<MeshRenderer>().Add<LevelArrow>();
@@ -185,7 +185,7 @@ public class SceneryTests : GameTest
 	}
 
 	[Fact]
-	public void J28_FpsLabelTogglesWithF1AndRealTimerAveragesUnscaled()
+	public void FpsLabelTogglesWithF1AndRealTimerAveragesUnscaled()
 	{
 		Time.timeScale = 0.5f;
 		GameObject g = Levels.Obj("Fps").Add<FpsCounter>().Add<RealTimer>();
@@ -205,7 +205,7 @@ public class SceneryTests : GameTest
 	}
 
 	[Fact]
-	public void J29_ViewportFitsBetweenItsPointsAndTiledSprite()
+	public void ViewportFitsBetweenItsPointsAndTiledSprite()
 	{
 		Host.SetScreen(1000, 500);
 		MainCamera(0, 0, -10).orthographicSize = 250;
@@ -226,7 +226,7 @@ public class SceneryTests : GameTest
 	}
 
 	[Fact]
-	public void J30_AdvertisementCallsReachTheAdsEngine()
+	public void AdvertisementCallsReachTheAdsEngine()
 	{
 		Advertisement.Initialize("game-1");
 		Assert.True(Advertisement.isInitialized);
@@ -241,7 +241,7 @@ public class SceneryTests : GameTest
 	}
 
 	[Fact]
-	public void J31_LoadGameReloadsWorldKeepingTheManagers()
+	public void LoadGameReloadsWorldKeepingTheManagers()
 	{
 		StartGame();
 		GameObject managers = GameObject.Find("LevelManager"), map = GameObject.Find("WorldCam");
@@ -255,7 +255,7 @@ public class SceneryTests : GameTest
 	}
 
 	[Fact]
-	public void J31_LaunchedManagersHelpers()
+	public void LaunchedManagersHelpers()
 	{
 		string launch = Log(StartGame);
 		// DebugGameStateClass logs each state change while enabled.
