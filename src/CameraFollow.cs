@@ -33,21 +33,21 @@ public class CameraFollow : MonoBehaviour {
 		rotationObject = new GameObject("Rotation Object");
 
 		//take the average x and z position of all the tiles, and the y position of the first tile, and set the pivot point to that
-		Transform tileManager = GameObject.Find("Tiles").transform;
+		Transform tiles = GameObject.Find("Tiles").transform;
 		float x_pos = 0.0f;
 		float z_pos = 0.0f;
 		float y_pos = 0.0f;
-		for(int i=0; i<tileManager.childCount; i++){
+		for(int i=0; i<tiles.childCount; i++){
 			if(i == 0){
-				y_pos = tileManager.GetChild(i).position.y;
+				y_pos = tiles.GetChild(i).position.y;
 			}
-			x_pos += tileManager.GetChild(i).position.x;
-			z_pos += tileManager.GetChild(i).position.z;
+			x_pos += tiles.GetChild(i).position.x;
+			z_pos += tiles.GetChild(i).position.z;
 		}
 
 		// With no tiles, childCount is zero and these divisions give NaN.
-		x_pos = x_pos / tileManager.childCount;
-		z_pos = z_pos / tileManager.childCount;
+		x_pos = x_pos / tiles.childCount;
+		z_pos = z_pos / tiles.childCount;
 		rotationObject.transform.position = new Vector3(x_pos, y_pos, z_pos);
 		// The camera sits at its offset from the pivot, so it keeps that offset from the player
 		// once following moves the pivot onto the player.
